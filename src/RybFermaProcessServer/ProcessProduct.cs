@@ -852,7 +852,7 @@ namespace RybFermaProcessServer
                     {
                         // The comparison is <=, so the drain can run one more tick at exactly
                         // LiterN and stops only once the volume goes past it.
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater01 <= rDataProduct.Liter1) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater01 <= (float)rDataProduct.Liter1) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater01 = -1;
@@ -866,7 +866,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater02 <= rDataProduct.Liter2) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater02 <= (float)rDataProduct.Liter2) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater02 = -1;
@@ -880,7 +880,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater03 <= rDataProduct.Liter3) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater03 <= (float)rDataProduct.Liter3) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater03 = -1;
@@ -894,7 +894,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater04 <= rDataProduct.Liter4) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater04 <= (float)rDataProduct.Liter4) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater04 = -1;
@@ -908,7 +908,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater05 <= rDataProduct.Liter5) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater05 <= (float)rDataProduct.Liter5) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater05 = -1;
@@ -922,7 +922,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater06 <= rDataProduct.Liter6) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater06 <= (float)rDataProduct.Liter6) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater06 = -1;
@@ -936,7 +936,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater07 <= rDataProduct.Liter7) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater07 <= (float)rDataProduct.Liter7) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater07 = -1;
@@ -950,7 +950,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater08 <= rDataProduct.Liter8) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater08 <= (float)rDataProduct.Liter8) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater08 = -1;
@@ -964,7 +964,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater09 <= rDataProduct.Liter9) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater09 <= (float)rDataProduct.Liter9) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater09 = -1;
@@ -978,7 +978,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater10 <= rDataProduct.Liter10) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater10 <= (float)rDataProduct.Liter10) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater10 = -1;
@@ -992,7 +992,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater11 <= rDataProduct.Liter11) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater11 <= (float)rDataProduct.Liter11) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater11 = -1;
@@ -1006,7 +1006,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater12 <= rDataProduct.Liter12) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater12 <= (float)rDataProduct.Liter12) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater12 = -1;
@@ -1020,7 +1020,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater13 <= rDataProduct.Liter13) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater13 <= (float)rDataProduct.Liter13) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater13 = -1;
@@ -1034,7 +1034,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater14 <= rDataProduct.Liter14) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater14 <= (float)rDataProduct.Liter14) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater14 = -1;
@@ -1048,7 +1048,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater15 <= rDataProduct.Liter15) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater15 <= (float)rDataProduct.Liter15) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater15 = -1;
@@ -1062,7 +1062,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater16 <= rDataProduct.Liter16) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater16 <= (float)rDataProduct.Liter16) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater16 = -1;
@@ -1076,7 +1076,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater17 <= rDataProduct.Liter17) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater17 <= (float)rDataProduct.Liter17) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater17 = -1;
@@ -1090,7 +1090,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater18 <= rDataProduct.Liter18) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater18 <= (float)rDataProduct.Liter18) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater18 = -1;
@@ -1104,7 +1104,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater19 <= rDataProduct.Liter19) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater19 <= (float)rDataProduct.Liter19) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater19 = -1;
@@ -1118,7 +1118,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater20 <= rDataProduct.Liter20) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater20 <= (float)rDataProduct.Liter20) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater20 = -1;
@@ -1132,7 +1132,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater21 <= rDataProduct.Liter21) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater21 <= (float)rDataProduct.Liter21) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater21 = -1;
@@ -1146,7 +1146,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater22 <= rDataProduct.Liter22) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater22 <= (float)rDataProduct.Liter22) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater22 = -1;
@@ -1160,7 +1160,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater23 <= rDataProduct.Liter23) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater23 <= (float)rDataProduct.Liter23) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater23 = -1;
@@ -1174,7 +1174,7 @@ namespace RybFermaProcessServer
                     }
                     else //Проверяем достижения выполнения по количеству воды
                     {
-                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater24 <= rDataProduct.Liter24) rItem = true;
+                        if (WM.ValueDayLiters - rDataProduct.CountMeterWater24 <= (float)rDataProduct.Liter24) rItem = true;
                     }
                 }
                 else rDataProduct.CountMeterWater24 = -1;

@@ -5,7 +5,6 @@ using MySql.Data.Types;
 using MySql.Data.MySqlClient;
 
 using RybFerma;
-using RybFarmSql;
 
 namespace RybFermaSensors
 {

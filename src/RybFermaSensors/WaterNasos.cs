@@ -7,7 +7,6 @@ using MySql.Data.Types;
 using MySql.Data.MySqlClient;
 
 using RybFerma;
-using RybFarmSql;
 
 using System.Diagnostics;
 

@@ -1,0 +1,55 @@
+using System;
+using System.Threading;
+using MySql.Data.MySqlClient;
+
+namespace RybFermaProcessServer.Tests
+{
+    /// <summary>
+    /// The rybferma database that .ci/run prepares, and waiting for what the service does to it.
+    /// </summary>
+    static class Db
+    {
+        public const string Conn = "Server=localhost;port=3306;database=rybferma;user id=rybferma;password=rybferma;SslMode=none";
+
+        public static void Exec(string sql, params object[] values)
+        {
+            using (var con = new MySqlConnection(Conn))
+            {
+                con.Open();
+                var cmd = new MySqlCommand(sql, con);
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        public static object Scalar(string sql, params object[] values)
+        {
+            using (var con = new MySqlConnection(Conn))
+            {
+                con.Open();
+                var cmd = new MySqlCommand(sql, con);
+                for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        /// <summary>Every process off, no device rows, an empty command queue.</summary>
+        public static void Reset()
+        {
+            Exec("UPDATE workprocess SET SostProcess=0, TimeStart=NULL, TimeCurrent=NULL");
+            Exec("DELETE FROM readdata");
+            Exec("DELETE FROM writedata");
+        }
+
+        public static bool WaitFor(Func<bool> condition, int seconds = 15)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                if (condition()) return true;
+                Thread.Sleep(200);
+            }
+            return condition();
+        }
+    }
+}

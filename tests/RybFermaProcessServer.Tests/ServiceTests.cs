@@ -1,0 +1,187 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using RybFerma;
+using Xunit;
+
+namespace RybFermaProcessServer.Tests
+{
+    /// <summary>
+    /// The service as mono-service runs it: OnStart, the polling timer, OnStop.
+    /// </summary>
+    public class ServiceTests
+    {
+        class Service : ServiceProcess
+        {
+            public void Start() { OnStart(new string[0]); }
+            public void Stop() { OnStop(); }
+        }
+
+        static string Log(string name)
+        {
+            string path = Path.Combine(WorkData.AppDir, "DataLog", name);
+            return File.Exists(path) ? File.ReadAllText(path, Encoding.GetEncoding(1251)) : "";
+        }
+
+        static int Count(string text, string part)
+        {
+            return text.Split('\n').Count(l => l.Contains(part));
+        }
+
+        static int Sost(int id)
+        {
+            return Convert.ToInt32(Db.Scalar("SELECT SostProcess FROM workprocess WHERE id=@p0", id));
+        }
+
+        [Fact]
+        public void StartReadsSettingsAndLogsStartAndStop()
+        {
+            Db.Reset();
+            var service = new Service();
+            Assert.True(Directory.Exists(Path.Combine(WorkData.AppDir, "DataLog")));
+            Assert.True(Directory.Exists(Path.Combine(WorkData.AppDir, "Data")));
+            int starts = Count(Log("RybFermaService.log"), "Start server RybFermaProcessServer [OnStart]");
+            int stops = Count(Log("RybFermaService.log"), "Stop server RybFermaProcessServer [onStop]");
+            service.Start();
+            try
+            {
+                Assert.Equal(1000, WorkData.TimerInterval);
+                Assert.Contains("database=rybferma", WorkData.ConnStrSQL);
+                Assert.Equal(starts + 1, Count(Log("RybFermaService.log"), "Start server RybFermaProcessServer [OnStart]"));
+            }
+            finally
+            {
+                service.Stop();
+            }
+            Assert.Equal(stops + 1, Count(Log("RybFermaService.log"), "Stop server RybFermaProcessServer [onStop]"));
+        }
+
+        [Fact]
+        public void PollStartsRequestedDependencyAndStopsItAtZero()
+        {
+            Db.Reset();
+            var service = new Service();
+            service.Start();
+            try
+            {
+                Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=2");
+                // Hot water needs NE: it is requested, then started and reported as current.
+                Assert.True(Db.WaitFor(() => Sost(1) == 1));
+                Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1") != DBNull.Value));
+
+                int ends = Count(Log("ProcessNE.msg"), "ЗАВЕРШЕНИЕ РЕЖИМА");
+                Db.Exec("UPDATE workprocess SET SostProcess=0 WHERE id IN (1, 2)");
+                Assert.True(Db.WaitFor(() => Count(Log("ProcessNE.msg"), "ЗАВЕРШЕНИЕ РЕЖИМА") == ends + 1));
+                Assert.Equal(0, Sost(1));
+            }
+            finally
+            {
+                service.Stop();
+            }
+        }
+
+        [Fact]
+        public void StopSwitchesControllersOffAndLeavesTheirRowsOn()
+        {
+            Db.Reset();
+            var service = new Service();
+            service.Start();
+            Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=1");
+            Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1") != DBNull.Value));
+            service.Stop();
+
+            // No poll after the stop; a service stop is no process stop.
+            object seen = Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1");
+            System.Threading.Thread.Sleep(2500);
+            Assert.Equal(seen, Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1"));
+            Assert.Equal(1, Sost(1));
+        }
+
+        [Fact]
+        public void DatabaseErrorIsLoggedEachTickAndPollingGoesOn()
+        {
+            Db.Reset();
+            var service = new Service();
+            service.Start();
+            try
+            {
+                int errors = Count(Log("Error_RybFermaProcessServer.log"), "Ошибка работы таймера сервиса");
+                string good = WorkData.ConnStrSQL;
+                WorkData.ConnStrSQL = good.Replace("port=3306", "port=1");
+                Assert.True(Db.WaitFor(() => Count(Log("Error_RybFermaProcessServer.log"), "Ошибка работы таймера сервиса") >= errors + 2));
+                WorkData.ConnStrSQL = good;
+
+                Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=1");
+                Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1") != DBNull.Value));
+            }
+            finally
+            {
+                service.Stop();
+            }
+        }
+
+        [Fact]
+        public void InstallUtilRunsProjectInstaller()
+        {
+            string exe = typeof(ServiceProcess).Assembly.Location;
+            // installutil takes a leading '/' for an option: name the exe from its own folder.
+            var start = new ProcessStartInfo("mono", "/usr/lib/mono/4.5/installutil.exe " + Path.GetFileName(exe))
+            {
+                WorkingDirectory = Path.GetDirectoryName(exe),
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            using (var process = Process.Start(start))
+            {
+                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                Assert.Equal(0, process.ExitCode);
+                Assert.Contains("OnAfterInstall", output);
+            }
+        }
+
+        [Fact]
+        public void MainRemovesSelfUpdateLeftovers()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            string exe = Path.Combine(dir, "RybFermaProcessServer.exe");
+            string[] leftovers = { ".old", ".update", ".old0", ".update19" };
+            foreach (string suffix in leftovers) File.WriteAllText(exe + suffix, "");
+            File.WriteAllText(exe + ".old20", "");
+
+            typeof(ServiceProcess).Assembly.GetType("RybFermaProcessServer.Program")
+                .GetMethod("DeleteOldUpdateFile", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { exe });
+
+            foreach (string suffix in leftovers) Assert.False(File.Exists(exe + suffix));
+            Assert.True(File.Exists(exe + ".old20"));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ConstantsReadFromIniInCodePage1251WithoutRegardToCase()
+        {
+            string ini = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ini");
+            File.WriteAllText(ini, "; settings\r\n[main]\r\npotokcounterror = 7\r\n CONSTKNE_ON =  ОТКРЫТ КРАН  \r\n[OTHER]\r\nconstKNE_Off=x\r\n", Encoding.GetEncoding(1251));
+            try
+            {
+                Constants.LoadINI(ini);
+                Assert.Equal(7, Constants.PotokCount);
+                Assert.Equal("ОТКРЫТ КРАН", Constants.constKNE_On);
+                // Another section's key is not this one's: the default stays.
+                Assert.Equal("ВЫКЛЮЧЕН КРАН [ПОДАЧИ СВЕЖЕЙ ВОДЫ]", Constants.constKNE_Off);
+            }
+            finally
+            {
+                Constants.LoadINI(ini + ".missing");
+                File.Delete(ini);
+            }
+            Assert.Equal(10, Constants.PotokCount);
+        }
+    }
+}
