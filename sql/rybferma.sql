@@ -34,6 +34,13 @@ CREATE TABLE IF NOT EXISTS writedata (
     KEY (id)
 );
 
+-- Meter count at the start of each meter's day (GetCounterDayProcedure).
+CREATE TABLE IF NOT EXISTS counterday (
+    id INT NOT NULL PRIMARY KEY,
+    DayDate DATE NOT NULL,
+    Counter INT NOT NULL
+);
+
 DELIMITER //
 
 CREATE OR REPLACE PROCEDURE ProcessStart(IN mID INT)
@@ -49,6 +56,15 @@ END //
 CREATE OR REPLACE PROCEDURE ProcessCurrent(IN mID INT)
 BEGIN
     UPDATE workprocess SET TimeCurrent = NOW() WHERE id = mID;
+END //
+
+-- The meter's count at the start of today: the day's first call stores mCounter as that count.
+CREATE OR REPLACE PROCEDURE GetCounterDayProcedure(IN mID INT, IN mCounter INT, OUT mValue INT)
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM counterday WHERE id = mID AND DayDate = CURDATE()) THEN
+        REPLACE INTO counterday (id, DayDate, Counter) VALUES (mID, CURDATE(), mCounter);
+    END IF;
+    SELECT Counter INTO mValue FROM counterday WHERE id = mID;
 END //
 
 DELIMITER ;

@@ -201,6 +201,7 @@ namespace RybFermaProcessServer
                 // ProcessStop is called only when the stored process state is nonzero; the finally
                 // block still marks the process stopped and logs even if the database call fails.
                 if (WorkData.GetProcess(ID) != 0) WorkData.ProcessStop(ID);
+                WorkOff();
             }
             finally
             {

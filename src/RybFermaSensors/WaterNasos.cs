@@ -449,6 +449,7 @@ namespace RybFermaSensors
                     }
                 }
             }
+            else return false;
             return true;
         }
         /// <summary>

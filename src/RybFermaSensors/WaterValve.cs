@@ -24,8 +24,7 @@ namespace RybFermaSensors
         /// <returns></returns>
         public Boolean ReadValue()
         {
-            // When the base read fails nothing is checked and the method still returns true, so
-            // callers cannot tell a failed read from a good one.
+            // A failed base read returns false, with MsgError from the base read.
             if(ReadValues())
             {
                 if(this.SostOnOff)
@@ -49,6 +48,7 @@ namespace RybFermaSensors
                     }
                 }                
             }
+            else return false;
             return true;
         }
         /// <summary>

@@ -33,12 +33,30 @@ namespace RybFermaProcessServer.Tests
             }
         }
 
-        /// <summary>Every process off, no device rows, an empty command queue.</summary>
+        /// <summary>Every process off, no device rows, an empty command queue, no meter day.</summary>
         public static void Reset()
         {
             Exec("UPDATE workprocess SET SostProcess=0, TimeStart=NULL, TimeCurrent=NULL");
             Exec("DELETE FROM readdata");
             Exec("DELETE FROM writedata");
+            Exec("DELETE FROM counterday");
+        }
+
+        /// <summary>What a device reports, as the PLC server would put it into readdata.</summary>
+        public static void Set(int id, int value)
+        {
+            Exec("INSERT INTO readdata (Id, Value) VALUES (@p0, @p1) ON DUPLICATE KEY UPDATE Value=@p1", id, value);
+        }
+
+        public static int Value(int id)
+        {
+            return Convert.ToInt32(Scalar("SELECT Value FROM readdata WHERE Id=@p0", id));
+        }
+
+        /// <summary>Waits until a device's readdata value, fed back by the PLC stand-in, is this.</summary>
+        public static bool WaitValue(int id, int value, int seconds = 10)
+        {
+            return WaitFor(() => Value(id) == value, seconds);
         }
 
         public static bool WaitFor(Func<bool> condition, int seconds = 15)

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Text;
 using RybFerma;
@@ -16,19 +15,8 @@ namespace RybFermaProcessServer.Tests
     {
         class Service : ServiceProcess
         {
-            public void Start() { OnStart(new string[0]); }
-            public void Stop() { OnStop(); }
-        }
-
-        static string Log(string name)
-        {
-            string path = Path.Combine(WorkData.AppDir, "DataLog", name);
-            return File.Exists(path) ? File.ReadAllText(path, Encoding.GetEncoding(1251)) : "";
-        }
-
-        static int Count(string text, string part)
-        {
-            return text.Split('\n').Count(l => l.Contains(part));
+            public void StartService() { OnStart(new string[0]); }
+            public void StopService() { OnStop(); }
         }
 
         static int Sost(int id)
@@ -43,20 +31,20 @@ namespace RybFermaProcessServer.Tests
             var service = new Service();
             Assert.True(Directory.Exists(Path.Combine(WorkData.AppDir, "DataLog")));
             Assert.True(Directory.Exists(Path.Combine(WorkData.AppDir, "Data")));
-            int starts = Count(Log("RybFermaService.log"), "Start server RybFermaProcessServer [OnStart]");
-            int stops = Count(Log("RybFermaService.log"), "Stop server RybFermaProcessServer [onStop]");
-            service.Start();
+            int starts = Farm.Count("RybFermaService.log", "Start server RybFermaProcessServer [OnStart]");
+            int stops = Farm.Count("RybFermaService.log", "Stop server RybFermaProcessServer [onStop]");
+            service.StartService();
             try
             {
                 Assert.Equal(1000, WorkData.TimerInterval);
                 Assert.Contains("database=rybferma", WorkData.ConnStrSQL);
-                Assert.Equal(starts + 1, Count(Log("RybFermaService.log"), "Start server RybFermaProcessServer [OnStart]"));
+                Assert.Equal(starts + 1, Farm.Count("RybFermaService.log", "Start server RybFermaProcessServer [OnStart]"));
             }
             finally
             {
-                service.Stop();
+                service.StopService();
             }
-            Assert.Equal(stops + 1, Count(Log("RybFermaService.log"), "Stop server RybFermaProcessServer [onStop]"));
+            Assert.Equal(stops + 1, Farm.Count("RybFermaService.log", "Stop server RybFermaProcessServer [onStop]"));
         }
 
         [Fact]
@@ -64,7 +52,7 @@ namespace RybFermaProcessServer.Tests
         {
             Db.Reset();
             var service = new Service();
-            service.Start();
+            service.StartService();
             try
             {
                 Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=2");
@@ -72,14 +60,14 @@ namespace RybFermaProcessServer.Tests
                 Assert.True(Db.WaitFor(() => Sost(1) == 1));
                 Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1") != DBNull.Value));
 
-                int ends = Count(Log("ProcessNE.msg"), "ЗАВЕРШЕНИЕ РЕЖИМА");
+                int ends = Farm.Count("ProcessNE.msg", "ЗАВЕРШЕНИЕ РЕЖИМА");
                 Db.Exec("UPDATE workprocess SET SostProcess=0 WHERE id IN (1, 2)");
-                Assert.True(Db.WaitFor(() => Count(Log("ProcessNE.msg"), "ЗАВЕРШЕНИЕ РЕЖИМА") == ends + 1));
+                Assert.True(Db.WaitFor(() => Farm.Count("ProcessNE.msg", "ЗАВЕРШЕНИЕ РЕЖИМА") == ends + 1));
                 Assert.Equal(0, Sost(1));
             }
             finally
             {
-                service.Stop();
+                service.StopService();
             }
         }
 
@@ -88,10 +76,10 @@ namespace RybFermaProcessServer.Tests
         {
             Db.Reset();
             var service = new Service();
-            service.Start();
+            service.StartService();
             Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=1");
             Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1") != DBNull.Value));
-            service.Stop();
+            service.StopService();
 
             // No poll after the stop; a service stop is no process stop.
             object seen = Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1");
@@ -105,13 +93,13 @@ namespace RybFermaProcessServer.Tests
         {
             Db.Reset();
             var service = new Service();
-            service.Start();
+            service.StartService();
             try
             {
-                int errors = Count(Log("Error_RybFermaProcessServer.log"), "Ошибка работы таймера сервиса");
+                int errors = Farm.Count("Error_RybFermaProcessServer.log", "Ошибка работы таймера сервиса");
                 string good = WorkData.ConnStrSQL;
                 WorkData.ConnStrSQL = good.Replace("port=3306", "port=1");
-                Assert.True(Db.WaitFor(() => Count(Log("Error_RybFermaProcessServer.log"), "Ошибка работы таймера сервиса") >= errors + 2));
+                Assert.True(Db.WaitFor(() => Farm.Count("Error_RybFermaProcessServer.log", "Ошибка работы таймера сервиса") >= errors + 2));
                 WorkData.ConnStrSQL = good;
 
                 Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=1");
@@ -119,7 +107,7 @@ namespace RybFermaProcessServer.Tests
             }
             finally
             {
-                service.Stop();
+                service.StopService();
             }
         }
 
