@@ -41,6 +41,21 @@ CREATE TABLE IF NOT EXISTS counterday (
     Counter INT NOT NULL
 );
 
+-- The incubation run (process 4) while it is on: stage settings in minutes (pump on time in
+-- seconds), the minutes done in each stage, and the message the operator's screen shows until
+-- the operator clears it.
+CREATE TABLE IF NOT EXISTS processincub (
+    id INT NOT NULL PRIMARY KEY,
+    Cycle1_Time1 INT NOT NULL DEFAULT 0, Cycle1_Time2 INT NOT NULL DEFAULT 0, Cycle1_Time3 INT NOT NULL DEFAULT 0,
+    Cycle2_Time INT NOT NULL DEFAULT 0, Cycle2_Wait INT NOT NULL DEFAULT 0, Cycle2_NasosOn INT NOT NULL DEFAULT 0,
+    Cycle3_Time INT NOT NULL DEFAULT 0, Cycle3_Wait INT NOT NULL DEFAULT 0, Cycle3_NasosOn INT NOT NULL DEFAULT 0,
+    Cycle4_Time INT NOT NULL DEFAULT 0, Cycle4_Wait INT NOT NULL DEFAULT 0, Cycle4_NasosOn INT NOT NULL DEFAULT 0,
+    workCycle1_Time1 INT NOT NULL DEFAULT 0, workCycle1_Time2 INT NOT NULL DEFAULT 0, workCycle1_Time3 INT NOT NULL DEFAULT 0,
+    workCycle2_Time INT NOT NULL DEFAULT 0, workCycle3_Time INT NOT NULL DEFAULT 0, workCycle4_Time INT NOT NULL DEFAULT 0,
+    Cycle_MessageWait VARCHAR(1000) NULL,
+    Cycle_MessageWaitTime INT NULL
+);
+
 DELIMITER //
 
 CREATE OR REPLACE PROCEDURE ProcessStart(IN mID INT)
@@ -65,6 +80,42 @@ BEGIN
         REPLACE INTO counterday (id, DayDate, Counter) VALUES (mID, CURDATE(), mCounter);
     END IF;
     SELECT Counter INTO mValue FROM counterday WHERE id = mID;
+END //
+
+CREATE OR REPLACE PROCEDURE ProcessIncubStart(IN mID INT,
+    IN mC1T1 INT, IN mC1T2 INT, IN mC1T3 INT, IN mC2T INT, IN mC2W INT, IN mC2N INT,
+    IN mC3T INT, IN mC3W INT, IN mC3N INT, IN mC4T INT, IN mC4W INT, IN mC4N INT,
+    IN mW1T1 INT, IN mW1T2 INT, IN mW1T3 INT, IN mW2T INT, IN mW3T INT, IN mW4T INT)
+BEGIN
+    REPLACE INTO processincub (id, Cycle1_Time1, Cycle1_Time2, Cycle1_Time3, Cycle2_Time, Cycle2_Wait, Cycle2_NasosOn,
+        Cycle3_Time, Cycle3_Wait, Cycle3_NasosOn, Cycle4_Time, Cycle4_Wait, Cycle4_NasosOn,
+        workCycle1_Time1, workCycle1_Time2, workCycle1_Time3, workCycle2_Time, workCycle3_Time, workCycle4_Time)
+    VALUES (mID, mC1T1, mC1T2, mC1T3, mC2T, mC2W, mC2N, mC3T, mC3W, mC3N, mC4T, mC4W, mC4N,
+        mW1T1, mW1T2, mW1T3, mW2T, mW3T, mW4T);
+END //
+
+-- The run is over: the next start is a fresh one.
+CREATE OR REPLACE PROCEDURE ProcessIncubStop(IN mID INT)
+BEGIN
+    DELETE FROM processincub WHERE id = mID;
+END //
+
+-- Minutes done in stage mType: 11, 12, 13 are stages 1.1 to 1.3, then 2, 3, 4.
+CREATE OR REPLACE PROCEDURE ProcessIncubCurrent(IN mID INT, IN mType INT, IN mValue INT)
+BEGIN
+    UPDATE processincub SET
+        workCycle1_Time1 = IF(mType = 11, mValue, workCycle1_Time1),
+        workCycle1_Time2 = IF(mType = 12, mValue, workCycle1_Time2),
+        workCycle1_Time3 = IF(mType = 13, mValue, workCycle1_Time3),
+        workCycle2_Time = IF(mType = 2, mValue, workCycle2_Time),
+        workCycle3_Time = IF(mType = 3, mValue, workCycle3_Time),
+        workCycle4_Time = IF(mType = 4, mValue, workCycle4_Time)
+    WHERE id = mID;
+END //
+
+CREATE OR REPLACE PROCEDURE ProcessIncubMessWait(IN mID INT, IN mTime INT, IN mMessage VARCHAR(1000))
+BEGIN
+    UPDATE processincub SET Cycle_MessageWait = mMessage, Cycle_MessageWaitTime = mTime WHERE id = mID;
 END //
 
 DELIMITER ;

@@ -194,7 +194,7 @@ namespace RybFermaProcessServer
                 CycleWork.Cycle1_Message1StartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle1_Message1StartInfo"), "");
                 CycleWork.Cycle1_Message2StartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle1_Message2StartInfo"), "");
                 CycleWork.Cycle1_Message3StartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle1_Message3StartInfo"), "");
-                CycleWork.Cycle2_MessageStartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle2_MessageStartdInfo"), "");
+                CycleWork.Cycle2_MessageStartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle2_MessageStartInfo"), "");
                 CycleWork.Cycle3_MessageStartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle3_MessageStartInfo"), "");
                 CycleWork.Cycle4_MessageStartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle4_MessageStartInfo"), "");
                 CycleWork.Cycle1_MessageEndInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle1_MessageEndInfo"), "");

@@ -411,9 +411,9 @@ namespace RybFermaProcessServer
         //Обновить сообщение ожидания для процесса Инкубация
         public static void ProcessIncubMessageWait(int id, int timeWait, string CycleWorkMess)
         {
-            // As with the error message, an empty string sends nothing, while null becomes an
-            // empty quoted argument. timeWait is sent as given, with no range check here.
-            if (CycleWorkMess != "")
+            // An empty string is sent too: it clears the message on the operator's screen. null
+            // sends nothing. timeWait is sent as given, with no range check here.
+            if (CycleWorkMess != null)
             {
                 String rett = RybFermaMySQL.MySQLProcedure(ConnStrSQL,
                     String.Format("CALL ProcessIncubMessWait({0},{1},\"{2}\");",
@@ -597,7 +597,7 @@ namespace RybFermaProcessServer
         //Обновить сообщение об ошибке при ошибки процесса Нерест
         public static void ProcessSpawningMessageErr(int id, string CycleWorkMess)
         {
-            if (CycleWorkMess != "")
+            if (CycleWorkMess != null)
             {
                 String rett = RybFermaMySQL.MySQLProcedure(ConnStrSQL,
                     String.Format("CALL ProcessSpawningMessErr({0},\"{1}\");",id, EscapeSql(StrToUtf8(CycleWorkMess))));
@@ -611,7 +611,7 @@ namespace RybFermaProcessServer
         //Обновить сообщение ожидания для процесса Нерест
         public static void ProcessSpawningMessageWait(int id, int timeWait, string CycleWorkMess)
         {
-            if (CycleWorkMess != "")
+            if (CycleWorkMess != null)
             {
                 String rett = RybFermaMySQL.MySQLProcedure(ConnStrSQL,
                     String.Format("CALL ProcessSpawningMessWait({0},{1},\"{2}\");",id,timeWait, EscapeSql(StrToUtf8(CycleWorkMess))));

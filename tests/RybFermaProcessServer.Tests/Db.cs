@@ -40,6 +40,7 @@ namespace RybFermaProcessServer.Tests
             Exec("DELETE FROM readdata");
             Exec("DELETE FROM writedata");
             Exec("DELETE FROM counterday");
+            Exec("DELETE FROM processincub");
         }
 
         /// <summary>What a device reports, as the PLC server would put it into readdata.</summary>
@@ -57,6 +58,11 @@ namespace RybFermaProcessServer.Tests
         public static bool WaitValue(int id, int value, int seconds = 10)
         {
             return WaitFor(() => Value(id) == value, seconds);
+        }
+
+        public static int Sost(int process)
+        {
+            return Convert.ToInt32(Scalar("SELECT SostProcess FROM workprocess WHERE id=@p0", process));
         }
 
         public static bool WaitFor(Func<bool> condition, int seconds = 15)

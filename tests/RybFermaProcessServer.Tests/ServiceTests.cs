@@ -19,11 +19,6 @@ namespace RybFermaProcessServer.Tests
             public void StopService() { OnStop(); }
         }
 
-        static int Sost(int id)
-        {
-            return Convert.ToInt32(Db.Scalar("SELECT SostProcess FROM workprocess WHERE id=@p0", id));
-        }
-
         [Fact]
         public void StartReadsSettingsAndLogsStartAndStop()
         {
@@ -57,13 +52,13 @@ namespace RybFermaProcessServer.Tests
             {
                 Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=2");
                 // Hot water needs NE: it is requested, then started and reported as current.
-                Assert.True(Db.WaitFor(() => Sost(1) == 1));
+                Assert.True(Db.WaitFor(() => Db.Sost(1) == 1));
                 Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1") != DBNull.Value));
 
                 int ends = Farm.Count("ProcessNE.msg", "ЗАВЕРШЕНИЕ РЕЖИМА");
                 Db.Exec("UPDATE workprocess SET SostProcess=0 WHERE id IN (1, 2)");
                 Assert.True(Db.WaitFor(() => Farm.Count("ProcessNE.msg", "ЗАВЕРШЕНИЕ РЕЖИМА") == ends + 1));
-                Assert.Equal(0, Sost(1));
+                Assert.Equal(0, Db.Sost(1));
             }
             finally
             {
@@ -85,7 +80,7 @@ namespace RybFermaProcessServer.Tests
             object seen = Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1");
             System.Threading.Thread.Sleep(2500);
             Assert.Equal(seen, Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=1"));
-            Assert.Equal(1, Sost(1));
+            Assert.Equal(1, Db.Sost(1));
         }
 
         [Fact]
