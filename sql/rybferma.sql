@@ -56,6 +56,22 @@ CREATE TABLE IF NOT EXISTS processincub (
     Cycle_MessageWaitTime INT NULL
 );
 
+-- The spawning run (process 5) while it is on: cycle settings in minutes (valve on time in
+-- seconds), minutes done in each cycle (workCycle0_Time 1: the pool is filled), the operator's
+-- wait message and the error the controller reports.
+CREATE TABLE IF NOT EXISTS processspawning (
+    id INT NOT NULL PRIMARY KEY,
+    Cycle1_Time INT NOT NULL DEFAULT 0, Cycle1_Wait INT NOT NULL DEFAULT 0, Cycle1_NasosOn INT NOT NULL DEFAULT 0,
+    Cycle2_Time INT NOT NULL DEFAULT 0, Cycle2_Wait INT NOT NULL DEFAULT 0, Cycle2_NasosOn INT NOT NULL DEFAULT 0,
+    Cycle3_Time INT NOT NULL DEFAULT 0, Cycle3_Wait INT NOT NULL DEFAULT 0, Cycle3_NasosOn INT NOT NULL DEFAULT 0,
+    Cycle4_Time INT NOT NULL DEFAULT 0, Cycle4_Wait INT NOT NULL DEFAULT 0, Cycle4_NasosOn INT NOT NULL DEFAULT 0,
+    workCycle0_Time INT NOT NULL DEFAULT 0, workCycle1_Time INT NOT NULL DEFAULT 0, workCycle2_Time INT NOT NULL DEFAULT 0,
+    workCycle3_Time INT NOT NULL DEFAULT 0, workCycle4_Time INT NOT NULL DEFAULT 0,
+    Cycle_MessageWait VARCHAR(1000) NULL,
+    Cycle_MessageWaitTime INT NULL,
+    Cycle_MessageErr VARCHAR(1000) NULL
+);
+
 DELIMITER //
 
 CREATE OR REPLACE PROCEDURE ProcessStart(IN mID INT)
@@ -116,6 +132,46 @@ END //
 CREATE OR REPLACE PROCEDURE ProcessIncubMessWait(IN mID INT, IN mTime INT, IN mMessage VARCHAR(1000))
 BEGIN
     UPDATE processincub SET Cycle_MessageWait = mMessage, Cycle_MessageWaitTime = mTime WHERE id = mID;
+END //
+
+CREATE OR REPLACE PROCEDURE ProcessSpawningStart(IN mID INT,
+    IN mC1T INT, IN mC1W INT, IN mC1N INT, IN mC2T INT, IN mC2W INT, IN mC2N INT,
+    IN mC3T INT, IN mC3W INT, IN mC3N INT, IN mC4T INT, IN mC4W INT, IN mC4N INT,
+    IN mW0T INT, IN mW1T INT, IN mW2T INT, IN mW3T INT, IN mW4T INT)
+BEGIN
+    REPLACE INTO processspawning (id, Cycle1_Time, Cycle1_Wait, Cycle1_NasosOn, Cycle2_Time, Cycle2_Wait, Cycle2_NasosOn,
+        Cycle3_Time, Cycle3_Wait, Cycle3_NasosOn, Cycle4_Time, Cycle4_Wait, Cycle4_NasosOn,
+        workCycle0_Time, workCycle1_Time, workCycle2_Time, workCycle3_Time, workCycle4_Time)
+    VALUES (mID, mC1T, mC1W, mC1N, mC2T, mC2W, mC2N, mC3T, mC3W, mC3N, mC4T, mC4W, mC4N,
+        mW0T, mW1T, mW2T, mW3T, mW4T);
+END //
+
+-- The run is over: the next start is a fresh one.
+CREATE OR REPLACE PROCEDURE ProcessSpawningStop(IN mID INT)
+BEGIN
+    DELETE FROM processspawning WHERE id = mID;
+END //
+
+-- Minutes done in cycle mType (0 to 4); for 0, value 1 marks the pool filled.
+CREATE OR REPLACE PROCEDURE ProcessSpawningCurrent(IN mID INT, IN mType INT, IN mValue INT)
+BEGIN
+    UPDATE processspawning SET
+        workCycle0_Time = IF(mType = 0, mValue, workCycle0_Time),
+        workCycle1_Time = IF(mType = 1, mValue, workCycle1_Time),
+        workCycle2_Time = IF(mType = 2, mValue, workCycle2_Time),
+        workCycle3_Time = IF(mType = 3, mValue, workCycle3_Time),
+        workCycle4_Time = IF(mType = 4, mValue, workCycle4_Time)
+    WHERE id = mID;
+END //
+
+CREATE OR REPLACE PROCEDURE ProcessSpawningMessWait(IN mID INT, IN mTime INT, IN mMessage VARCHAR(1000))
+BEGIN
+    UPDATE processspawning SET Cycle_MessageWait = mMessage, Cycle_MessageWaitTime = mTime WHERE id = mID;
+END //
+
+CREATE OR REPLACE PROCEDURE ProcessSpawningMessErr(IN mID INT, IN mMessage VARCHAR(1000))
+BEGIN
+    UPDATE processspawning SET Cycle_MessageErr = mMessage WHERE id = mID;
 END //
 
 DELIMITER ;

@@ -41,6 +41,7 @@ namespace RybFermaProcessServer.Tests
             Exec("DELETE FROM writedata");
             Exec("DELETE FROM counterday");
             Exec("DELETE FROM processincub");
+            Exec("DELETE FROM processspawning");
         }
 
         /// <summary>What a device reports, as the PLC server would put it into readdata.</summary>

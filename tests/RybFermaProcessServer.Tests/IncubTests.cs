@@ -83,7 +83,7 @@ namespace RybFermaProcessServer.Tests
         {
             WarmFullTank();
             int cold = Farm.Count("ProcessIncub.err", "Температура воды в ёмкости нагрева товарной рыбы ниже допустимого значения (24)");
-            int low = Farm.Count("ProcessIncub.err", "Уровень в ёмкости нагрева товарной рыбы ниже допустимого значения (4)");
+            int low = Farm.Count("ProcessIncub.err", "Уровень в ёмкости нагрева товарной рыбы ниже допустимого значения (400)");
             var incub = Start(WorkData.AppDir);
             try
             {
@@ -95,7 +95,7 @@ namespace RybFermaProcessServer.Tests
                 Assert.True(Db.WaitValue(601, 1));
                 Db.Set(302, 3000);
                 Assert.True(Db.WaitValue(601, 0));
-                Assert.True(Farm.WaitLog("ProcessIncub.err", "Уровень в ёмкости нагрева товарной рыбы ниже допустимого значения (4)", low));
+                Assert.True(Farm.WaitLog("ProcessIncub.err", "Уровень в ёмкости нагрева товарной рыбы ниже допустимого значения (400)", low));
             }
             finally
             {

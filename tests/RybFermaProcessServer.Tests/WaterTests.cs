@@ -5,7 +5,7 @@ namespace RybFermaProcessServer.Tests
 {
     /// <summary>
     /// Water supply and heating controllers with the shipped Data/ files. Device ids are those
-    /// files' IdRead; levels read 10 m over 9000 (VU 9, NormU 6, NU 2), temperatures in tenths.
+    /// files' IdRead; levels read 1000 over 9000 (VU 900, NormU 600, SU 400, NU 200), temperatures in tenths.
     /// </summary>
     public class WaterTests
     {
