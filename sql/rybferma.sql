@@ -72,6 +72,19 @@ CREATE TABLE IF NOT EXISTS processspawning (
     Cycle_MessageErr VARCHAR(1000) NULL
 );
 
+-- Settings of broodstock holding (process 7): group rotation in minutes, up to five drain
+-- windows (minute of the day from TimeOnKranN to TimeOnNasosN) and the level drop of a drain.
+CREATE TABLE IF NOT EXISTS processcontent (
+    id INT NOT NULL PRIMARY KEY,
+    Time_NG3 INT NOT NULL DEFAULT 60, Time_NGV_BFP INT NOT NULL DEFAULT 60,
+    TimeOnKran1 INT NOT NULL DEFAULT 0, TimeOnKran2 INT NOT NULL DEFAULT 0, TimeOnKran3 INT NOT NULL DEFAULT 0,
+    TimeOnKran4 INT NOT NULL DEFAULT 0, TimeOnKran5 INT NOT NULL DEFAULT 0,
+    TimeOnNasos1 INT NOT NULL DEFAULT 0, TimeOnNasos2 INT NOT NULL DEFAULT 0, TimeOnNasos3 INT NOT NULL DEFAULT 0,
+    TimeOnNasos4 INT NOT NULL DEFAULT 0, TimeOnNasos5 INT NOT NULL DEFAULT 0,
+    UrovWaterSliv INT NOT NULL DEFAULT 100
+);
+INSERT IGNORE INTO processcontent (id) VALUES (7);
+
 DELIMITER //
 
 CREATE OR REPLACE PROCEDURE ProcessStart(IN mID INT)
@@ -172,6 +185,17 @@ END //
 CREATE OR REPLACE PROCEDURE ProcessSpawningMessErr(IN mID INT, IN mMessage VARCHAR(1000))
 BEGIN
     UPDATE processspawning SET Cycle_MessageErr = mMessage WHERE id = mID;
+END //
+
+-- Seconds since the process was started through ProcessStart.
+CREATE OR REPLACE PROCEDURE GetProcessWorkTimeProcedure(IN mID INT, OUT mValue INT)
+BEGIN
+    SELECT TIMESTAMPDIFF(SECOND, TimeStart, NOW()) INTO mValue FROM workprocess WHERE id = mID;
+END //
+
+-- The holding settings stay for the next start: a stop has nothing of its own to clear.
+CREATE OR REPLACE PROCEDURE ProcessContentStop(IN mID INT)
+BEGIN
 END //
 
 DELIMITER ;
