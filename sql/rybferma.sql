@@ -85,6 +85,33 @@ CREATE TABLE IF NOT EXISTS processcontent (
 );
 INSERT IGNORE INTO processcontent (id) VALUES (7);
 
+-- Settings of grow-out (process 8): group rotation in minutes, the buttons, and the drain
+-- slots: slot N starts at minute of the day timeN (NULL: unset) and drains LiterN litres.
+CREATE TABLE IF NOT EXISTS processproduct (
+    id INT NOT NULL PRIMARY KEY,
+    Time_NG1 INT NOT NULL DEFAULT 60, Time_NG2 INT NOT NULL DEFAULT 60, Time_NG4 INT NOT NULL DEFAULT 60,
+    Time_NG5 INT NOT NULL DEFAULT 60, Time_NGV_PE_EPV INT NOT NULL DEFAULT 60, NGV_PE_EPV_Type INT NOT NULL DEFAULT 0,
+    Time_NGV_EPV INT NOT NULL DEFAULT 60, Button_NGV_PE_EPV INT NOT NULL DEFAULT 0, Button_NG5 INT NOT NULL DEFAULT 0,
+    ColSlivSutki INT NOT NULL DEFAULT 0, KratnOnNoch INT NOT NULL DEFAULT 0, ZadergOn INT NOT NULL DEFAULT 0,
+    time1 INT NULL, time2 INT NULL, time3 INT NULL, time4 INT NULL, time5 INT NULL, time6 INT NULL,
+    time7 INT NULL, time8 INT NULL, time9 INT NULL, time10 INT NULL, time11 INT NULL, time12 INT NULL,
+    time13 INT NULL, time14 INT NULL, time15 INT NULL, time16 INT NULL, time17 INT NULL, time18 INT NULL,
+    time19 INT NULL, time20 INT NULL, time21 INT NULL, time22 INT NULL, time23 INT NULL, time24 INT NULL,
+    Liter1 DECIMAL(10,2) NULL, Liter2 DECIMAL(10,2) NULL, Liter3 DECIMAL(10,2) NULL, Liter4 DECIMAL(10,2) NULL, Liter5 DECIMAL(10,2) NULL, Liter6 DECIMAL(10,2) NULL,
+    Liter7 DECIMAL(10,2) NULL, Liter8 DECIMAL(10,2) NULL, Liter9 DECIMAL(10,2) NULL, Liter10 DECIMAL(10,2) NULL, Liter11 DECIMAL(10,2) NULL, Liter12 DECIMAL(10,2) NULL,
+    Liter13 DECIMAL(10,2) NULL, Liter14 DECIMAL(10,2) NULL, Liter15 DECIMAL(10,2) NULL, Liter16 DECIMAL(10,2) NULL, Liter17 DECIMAL(10,2) NULL, Liter18 DECIMAL(10,2) NULL,
+    Liter19 DECIMAL(10,2) NULL, Liter20 DECIMAL(10,2) NULL, Liter21 DECIMAL(10,2) NULL, Liter22 DECIMAL(10,2) NULL, Liter23 DECIMAL(10,2) NULL, Liter24 DECIMAL(10,2) NULL
+);
+INSERT IGNORE INTO processproduct (id) VALUES (8);
+
+-- Rotation of the oxygen groups (process 9) in minutes: NG6 and, under this name, NGKV_EPV.
+CREATE TABLE IF NOT EXISTS processoxygen (
+    id INT NOT NULL PRIMARY KEY,
+    Time_NG6 INT NOT NULL DEFAULT 60,
+    Time_NGV_PE_EPV INT NOT NULL DEFAULT 60
+);
+INSERT IGNORE INTO processoxygen (id) VALUES (9);
+
 DELIMITER //
 
 CREATE OR REPLACE PROCEDURE ProcessStart(IN mID INT)
@@ -195,6 +222,11 @@ END //
 
 -- The holding settings stay for the next start: a stop has nothing of its own to clear.
 CREATE OR REPLACE PROCEDURE ProcessContentStop(IN mID INT)
+BEGIN
+END //
+
+-- The grow-out settings stay for the next start: a stop has nothing of its own to clear.
+CREATE OR REPLACE PROCEDURE ProcessProductStop(IN mID INT)
 BEGIN
 END //
 

@@ -178,8 +178,8 @@ namespace RybFermaProcessServer
         }
 
         /// <summary>
-        /// Succeeds only when ProcessContent.ini exists, yet it loads ProcessOxygen.ini and the
-        /// device files. Any exception leaves IsInit false, so StartProcess does nothing.
+        /// Succeeds only when ProcessOxygen.ini exists; it loads that file and the device files.
+        /// Any exception leaves IsInit false, so StartProcess does nothing.
         /// </summary>
         public void Init()
         {
@@ -194,7 +194,7 @@ namespace RybFermaProcessServer
 
             try
             {
-                if (Utils.ExistsFile(AppDir + "\\Data\\ProcessContent.ini"))
+                if (Utils.ExistsFile(AppDir + "\\Data\\ProcessOxygen.ini"))
                 {
                     LoadFileIni(AppDir + "\\Data\\ProcessOxygen.ini");
 

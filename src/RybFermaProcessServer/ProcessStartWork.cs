@@ -8,8 +8,8 @@ using RybFermaSensors;
 namespace RybFermaProcessServer
 {
     /// <summary>
-    /// Initial tank filling mode. Init is empty and never sets IsInit, so StartProcess never
-    /// creates or starts the timer.
+    /// Initial tank filling mode. It has no devices or settings of its own: Init only marks it
+    /// ready, and the service keeps NE and both hot water processes running beside it.
     /// </summary>
     public class ProcessStartWork
     {
@@ -114,6 +114,7 @@ namespace RybFermaProcessServer
         }
         public void Init()
         {
+            IsInit = true;
         }
         public void StartProcess()
         {

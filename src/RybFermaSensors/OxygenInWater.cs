@@ -25,6 +25,7 @@ namespace RybFermaSensors
         //Чтение состояния температуры и значения кислорода
         public bool ReadValue()
         {
+            wt.connSQLString = connSQLString;
             wt.ReadValue();
             return ReadValues();
         }

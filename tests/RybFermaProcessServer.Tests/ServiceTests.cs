@@ -67,6 +67,33 @@ namespace RybFermaProcessServer.Tests
         }
 
         [Fact]
+        public void StartOfProductionKeepsWaterSupplyStopsOtherStagesAndStopsAtZero()
+        {
+            Db.Reset();
+            var service = new Service();
+            service.StartService();
+            try
+            {
+                Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=4");
+                Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=4") != DBNull.Value));
+                int starts = Farm.Count("ProcessStartWork.msg", "ЗАПУСК РЕЖИМА [ПЕРВОНАЧАЛЬНОЕ НАПОЛНЕНИЕ ЁМКОСТЕЙ]");
+                Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=10");
+                Assert.True(Farm.WaitLog("ProcessStartWork.msg", "ЗАПУСК РЕЖИМА [ПЕРВОНАЧАЛЬНОЕ НАПОЛНЕНИЕ ЁМКОСТЕЙ]", starts));
+                Assert.True(Db.WaitFor(() => Db.Sost(4) == 0));
+                Assert.True(Db.WaitFor(() => Db.Sost(1) == 1 && Db.Sost(2) == 1 && Db.Sost(3) == 1));
+                Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=10") != DBNull.Value));
+
+                int ends = Farm.Count("ProcessStartWork.msg", "ЗАВЕРШЕНИЕ РЕЖИМА [ПЕРВОНАЧАЛЬНОЕ НАПОЛНЕНИЕ ЁМКОСТЕЙ]");
+                Db.Exec("UPDATE workprocess SET SostProcess=0 WHERE id=10");
+                Assert.True(Farm.WaitLog("ProcessStartWork.msg", "ЗАВЕРШЕНИЕ РЕЖИМА [ПЕРВОНАЧАЛЬНОЕ НАПОЛНЕНИЕ ЁМКОСТЕЙ]", ends));
+            }
+            finally
+            {
+                service.StopService();
+            }
+        }
+
+        [Fact]
         public void StopSwitchesControllersOffAndLeavesTheirRowsOn()
         {
             Db.Reset();
