@@ -9,15 +9,34 @@ namespace RybFermaProcessServer.Tests
     /// </summary>
     public class WaterTests
     {
-        [Fact]
-        public void NeFillsStorageTankAndLogsLitresAdded()
+        /// <summary>NE with its tank calling for water (level 900) and valve KNE closed.</summary>
+        static ProcessNE StartNe(int meter)
         {
             Farm.Setup();
-            Db.Set(101, 8100); Db.Set(102, 0); Db.Set(103, 100);
-            int added = Farm.Count("ProcessNE.msg", "ДОЛИВ СВЕЖЕЙ ВОДЫ - 50");
+            Db.Set(101, 8100); Db.Set(102, 0); Db.Set(103, meter);
             var ne = new ProcessNE { AppDir = WorkData.AppDir };
             ne.Init();
             ne.StartProcess();
+            return ne;
+        }
+
+        /// <summary>Hot_P with NE full enough, ENP below norm and cold, its pumps and valve off.</summary>
+        static ProcessHot_P StartHotP()
+        {
+            Farm.Setup();
+            Db.Set(101, 5400); Db.Set(202, 3000); Db.Set(201, 200);
+            Db.Set(203, 0); Db.Set(204, 0); Db.Set(205, 0);
+            var hot = new ProcessHot_P { AppDir = WorkData.AppDir };
+            hot.Init();
+            hot.StartProcess();
+            return hot;
+        }
+
+        [Fact]
+        public void NeFillsStorageTankAndLogsLitresAdded()
+        {
+            var ne = StartNe(100);
+            int added = Farm.Count("ProcessNE.msg", "ДОЛИВ СВЕЖЕЙ ВОДЫ - 50");
             try
             {
                 Assert.True(Db.WaitValue(102, 1));
@@ -35,12 +54,7 @@ namespace RybFermaProcessServer.Tests
         [Fact]
         public void HotPTopsUpUnlessValveOpenAndHeatsWhileLevelAllows()
         {
-            Farm.Setup();
-            Db.Set(101, 5400); Db.Set(202, 3000); Db.Set(201, 200);
-            Db.Set(203, 0); Db.Set(204, 0); Db.Set(205, 0);
-            var hot = new ProcessHot_P { AppDir = WorkData.AppDir };
-            hot.Init();
-            hot.StartProcess();
+            var hot = StartHotP();
             try
             {
                 Assert.True(Db.WaitValue(203, 1));
@@ -127,13 +141,8 @@ namespace RybFermaProcessServer.Tests
         [Fact]
         public void PumpErrorSwitchesPumpsOffAndIsLogged()
         {
-            Farm.Setup();
-            Db.Set(101, 5400); Db.Set(202, 3000); Db.Set(201, 200);
-            Db.Set(203, 0); Db.Set(204, 0); Db.Set(205, 0);
+            var hot = StartHotP();
             int errors = Farm.Count("ProcessHot_P.err", "ОШИБКА:");
-            var hot = new ProcessHot_P { AppDir = WorkData.AppDir };
-            hot.Init();
-            hot.StartProcess();
             try
             {
                 Assert.True(Db.WaitValue(203, 1));
@@ -152,12 +161,8 @@ namespace RybFermaProcessServer.Tests
         [Fact]
         public void ValveErrorClosesTheValveAndIsLogged()
         {
-            Farm.Setup();
-            Db.Set(101, 8100); Db.Set(102, 0); Db.Set(103, 0);
+            var ne = StartNe(0);
             int errors = Farm.Count("ProcessNE.err", "ОШИБКА: КРАН");
-            var ne = new ProcessNE { AppDir = WorkData.AppDir };
-            ne.Init();
-            ne.StartProcess();
             try
             {
                 Assert.True(Db.WaitValue(102, 1));
