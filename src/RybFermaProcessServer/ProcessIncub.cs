@@ -268,6 +268,8 @@ namespace RybFermaProcessServer
         {
             IsInit = false;
             IsProcessStart = false;
+            // A fresh cycle object drops the previous run's progress, so a new start is not taken for a resume.
+            CycleWork = new WorkCycleIncub();
 
             //-------------
 

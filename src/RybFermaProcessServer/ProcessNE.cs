@@ -239,9 +239,8 @@ namespace RybFermaProcessServer
                 // the finally restarts it unless WorkOff has nulled it.
                 timer.Stop();
 
-                // Larger numbers mean a lower water level here: LevelVU (top) must be above 0 and
-                // greater than LevelNormU (normal), else the setup is treated as broken and the
-                // valve kept closed.
+                // LevelVU (top) must be above 0 and greater than LevelNormU (normal), else the
+                // setup is treated as broken and the valve kept closed.
                 fl = (_UNE.LevelVU > 0) && (_UNE.LevelVU > _UNE.LevelNormU);
                 if (fl)
                 {
@@ -277,11 +276,11 @@ namespace RybFermaProcessServer
                         }
 
                         //выше верхнего уровня
-                        fl = (_UNE.Level < _UNE.LevelVU);
+                        fl = (_UNE.Level >= _UNE.LevelVU);
                         if (fl) StopKNE(); else
                         {
                             //ниже нормального уровня
-                            fl = (_UNE.Level > _UNE.LevelNormU);
+                            fl = (_UNE.Level <= _UNE.LevelNormU);
                             if (fl) StartKNE();
                         }
                     }

@@ -825,6 +825,17 @@ namespace RybFermaProcessServer
         }
 
         /// <summary>
+        /// A set slot holds minutes from its start to its end; where the end is before the start
+        /// (the day's last slot ends at the next day's first), it runs on through midnight.
+        /// </summary>
+        private static bool isInSlot(int time, int timeOff, int minutes)
+        {
+            if (time == -1) return false;
+            if (timeOff < time) return minutes >= time || minutes <= timeOff;
+            return minutes >= time && minutes <= timeOff;
+        }
+
+        /// <summary>
         /// Проверка выполнения задания в таблице WorkProduct
         /// </summary>
         /// <param name="rDataProduct">данные из таблицы WorkProduct</param>
@@ -839,7 +850,7 @@ namespace RybFermaProcessServer
 
                 // Slots are not exclusive. Overlapping windows each keep their own baseline, and
                 // rItem is only ever set to true, never back to false.
-                if ((rDataProduct.time1 != -1) && minutes >= rDataProduct.time1 && minutes <= rDataProduct.timeOff1)
+                if (isInSlot(rDataProduct.time1, rDataProduct.timeOff1, minutes))
                 {
                     if (rDataProduct.CountMeterWater01 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -857,7 +868,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater01 = -1;
 
-                if ((rDataProduct.time2 != -1) && minutes >= rDataProduct.time2 && minutes <= rDataProduct.timeOff2)
+                if (isInSlot(rDataProduct.time2, rDataProduct.timeOff2, minutes))
                 {
                     if (rDataProduct.CountMeterWater02 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -871,7 +882,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater02 = -1;
 
-                if ((rDataProduct.time3 != -1) && minutes >= rDataProduct.time3 && minutes <= rDataProduct.timeOff3)
+                if (isInSlot(rDataProduct.time3, rDataProduct.timeOff3, minutes))
                 {
                     if (rDataProduct.CountMeterWater03 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -885,7 +896,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater03 = -1;
 
-                if ((rDataProduct.time4 != -1) && minutes >= rDataProduct.time4 && minutes <= rDataProduct.timeOff4)
+                if (isInSlot(rDataProduct.time4, rDataProduct.timeOff4, minutes))
                 {
                     if (rDataProduct.CountMeterWater04 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -899,7 +910,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater04 = -1;
 
-                if ((rDataProduct.time5 != -1) && minutes >= rDataProduct.time5 && minutes <= rDataProduct.timeOff5)
+                if (isInSlot(rDataProduct.time5, rDataProduct.timeOff5, minutes))
                 {
                     if (rDataProduct.CountMeterWater05 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -913,7 +924,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater05 = -1;
 
-                if ((rDataProduct.time6 != -1) && minutes >= rDataProduct.time6 && minutes <= rDataProduct.timeOff6)
+                if (isInSlot(rDataProduct.time6, rDataProduct.timeOff6, minutes))
                 {
                     if (rDataProduct.CountMeterWater06 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -927,7 +938,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater06 = -1;
 
-                if ((rDataProduct.time7 != -1) && minutes >= rDataProduct.time7 && minutes <= rDataProduct.timeOff7)
+                if (isInSlot(rDataProduct.time7, rDataProduct.timeOff7, minutes))
                 {
                     if (rDataProduct.CountMeterWater07 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -941,7 +952,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater07 = -1;
 
-                if ((rDataProduct.time8 != -1) && minutes >= rDataProduct.time8 && minutes <= rDataProduct.timeOff8)
+                if (isInSlot(rDataProduct.time8, rDataProduct.timeOff8, minutes))
                 {
                     if (rDataProduct.CountMeterWater08 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -955,7 +966,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater08 = -1;
 
-                if ((rDataProduct.time9 != -1) && minutes >= rDataProduct.time9 && minutes <= rDataProduct.timeOff9)
+                if (isInSlot(rDataProduct.time9, rDataProduct.timeOff9, minutes))
                 {
                     if (rDataProduct.CountMeterWater09 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -969,7 +980,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater09 = -1;
 
-                if ((rDataProduct.time10 != -1) && minutes >= rDataProduct.time10 && minutes <= rDataProduct.timeOff10)
+                if (isInSlot(rDataProduct.time10, rDataProduct.timeOff10, minutes))
                 {
                     if (rDataProduct.CountMeterWater10 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -983,7 +994,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater10 = -1;
 
-                if ((rDataProduct.time11 != -1) && minutes >= rDataProduct.time11 && minutes <= rDataProduct.timeOff11)
+                if (isInSlot(rDataProduct.time11, rDataProduct.timeOff11, minutes))
                 {
                     if (rDataProduct.CountMeterWater11 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -997,7 +1008,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater11 = -1;
 
-                if ((rDataProduct.time12 != -1) && minutes >= rDataProduct.time12 && minutes <= rDataProduct.timeOff12)
+                if (isInSlot(rDataProduct.time12, rDataProduct.timeOff12, minutes))
                 {
                     if (rDataProduct.CountMeterWater12 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1011,7 +1022,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater12 = -1;
 
-                if ((rDataProduct.time13 != -1) && minutes >= rDataProduct.time13 && minutes <= rDataProduct.timeOff13)
+                if (isInSlot(rDataProduct.time13, rDataProduct.timeOff13, minutes))
                 {
                     if (rDataProduct.CountMeterWater13 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1025,7 +1036,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater13 = -1;
 
-                if ((rDataProduct.time14 != -1) && minutes >= rDataProduct.time14 && minutes <= rDataProduct.timeOff14)
+                if (isInSlot(rDataProduct.time14, rDataProduct.timeOff14, minutes))
                 {
                     if (rDataProduct.CountMeterWater14 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1039,7 +1050,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater14 = -1;
 
-                if ((rDataProduct.time15 != -1) && minutes >= rDataProduct.time15 && minutes <= rDataProduct.timeOff15)
+                if (isInSlot(rDataProduct.time15, rDataProduct.timeOff15, minutes))
                 {
                     if (rDataProduct.CountMeterWater15 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1053,7 +1064,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater15 = -1;
 
-                if ((rDataProduct.time16 != -1) && minutes >= rDataProduct.time16 && minutes <= rDataProduct.timeOff16)
+                if (isInSlot(rDataProduct.time16, rDataProduct.timeOff16, minutes))
                 {
                     if (rDataProduct.CountMeterWater16 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1067,7 +1078,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater16 = -1;
 
-                if ((rDataProduct.time17 != -1) && minutes >= rDataProduct.time17 && minutes <= rDataProduct.timeOff17)
+                if (isInSlot(rDataProduct.time17, rDataProduct.timeOff17, minutes))
                 {
                     if (rDataProduct.CountMeterWater17 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1081,7 +1092,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater17 = -1;
 
-                if ((rDataProduct.time18 != -1) && minutes >= rDataProduct.time18 && minutes <= rDataProduct.timeOff18)
+                if (isInSlot(rDataProduct.time18, rDataProduct.timeOff18, minutes))
                 {
                     if (rDataProduct.CountMeterWater18 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1095,7 +1106,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater18 = -1;
 
-                if ((rDataProduct.time19 != -1) && minutes >= rDataProduct.time19 && minutes <= rDataProduct.timeOff19)
+                if (isInSlot(rDataProduct.time19, rDataProduct.timeOff19, minutes))
                 {
                     if (rDataProduct.CountMeterWater19 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1109,7 +1120,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater19 = -1;
 
-                if ((rDataProduct.time20 != -1) && minutes >= rDataProduct.time20 && minutes <= rDataProduct.timeOff20)
+                if (isInSlot(rDataProduct.time20, rDataProduct.timeOff20, minutes))
                 {
                     if (rDataProduct.CountMeterWater20 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1123,7 +1134,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater20 = -1;
 
-                if ((rDataProduct.time21 != -1) && minutes >= rDataProduct.time21 && minutes <= rDataProduct.timeOff21)
+                if (isInSlot(rDataProduct.time21, rDataProduct.timeOff21, minutes))
                 {
                     if (rDataProduct.CountMeterWater21 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1137,7 +1148,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater21 = -1;
 
-                if ((rDataProduct.time22 != -1) && minutes >= rDataProduct.time22 && minutes <= rDataProduct.timeOff22)
+                if (isInSlot(rDataProduct.time22, rDataProduct.timeOff22, minutes))
                 {
                     if (rDataProduct.CountMeterWater22 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1151,7 +1162,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater22 = -1;
 
-                if ((rDataProduct.time23 != -1) && minutes >= rDataProduct.time23 && minutes <= rDataProduct.timeOff23)
+                if (isInSlot(rDataProduct.time23, rDataProduct.timeOff23, minutes))
                 {
                     if (rDataProduct.CountMeterWater23 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {
@@ -1165,7 +1176,7 @@ namespace RybFermaProcessServer
                 }
                 else rDataProduct.CountMeterWater23 = -1;
 
-                if ((rDataProduct.time24 != -1) && minutes >= rDataProduct.time24 && minutes <= rDataProduct.timeOff24)
+                if (isInSlot(rDataProduct.time24, rDataProduct.timeOff24, minutes))
                 {
                     if (rDataProduct.CountMeterWater24 == -1) //Запоминаем начальное количество воды (для начала отсчета)
                     {

@@ -76,6 +76,22 @@ namespace RybFermaProcessServer.Tests
             {
                 incub.StopProcess();
             }
+
+            // The service switches the same controller on again: a fresh start, not a resume.
+            int stage11 = Farm.Count("ProcessIncub.msg", "ЭТАП 1.1 НАЧАТ");
+            Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=4");
+            incub.Init();
+            incub.StartProcess();
+            try
+            {
+                Assert.Equal(resumes + 1, Farm.Count("ProcessIncub.msg", "ЗАПУСК РЕЖИМА [ИНКУБАТОРА] (перегрузка)"));
+                Assert.True(Farm.WaitLog("ProcessIncub.msg", "ЭТАП 1.1 НАЧАТ", stage11));
+                Assert.Equal(0, Convert.ToInt32(Row("workCycle1_Time2")));
+            }
+            finally
+            {
+                incub.StopProcess();
+            }
         }
 
         [Fact]

@@ -62,6 +62,30 @@ namespace RybFermaProcessServer.Tests
         }
 
         [Fact]
+        public void ProductDrainsTheDaysLastSlotUntilTheNextDaysFirst()
+        {
+            Farm.Setup();
+            Db.Set(1001, 5400); Db.Set(501, 5400); Db.Set(1015, 100); Db.Set(1006, 0);
+            int minute = DateTime.Now.Hour * 60 + DateTime.Now.Minute;
+            // Slot 2 is the current and last one: it ends at time1 of the next day.
+            Db.Exec("UPDATE processproduct SET time1=@p0, time2=@p1, Liter2=100 WHERE id=8", Math.Max(0, minute - 30), Math.Max(0, minute - 1));
+            var product = StartProduct();
+            try
+            {
+                Assert.True(Db.WaitValue(1006, 1));
+                int drained = Farm.Count("ProcessProduct.msg", "СЛИВ ГРЯЗНОЙ ВОДЫ - 101 литр.");
+                Db.Set(1015, 201);
+                Assert.True(Db.WaitValue(1006, 0));
+                Assert.True(Farm.WaitLog("ProcessProduct.msg", "СЛИВ ГРЯЗНОЙ ВОДЫ - 101 литр.", drained));
+            }
+            finally
+            {
+                product.StopProcess();
+                Db.Exec("UPDATE processproduct SET time1=NULL, time2=NULL, Liter2=NULL WHERE id=8");
+            }
+        }
+
+        [Fact]
         public void ProductPumpErrorStopsTheGroupsAndIsLogged()
         {
             Farm.Setup();

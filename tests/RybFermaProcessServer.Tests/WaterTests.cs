@@ -9,11 +9,11 @@ namespace RybFermaProcessServer.Tests
     /// </summary>
     public class WaterTests
     {
-        /// <summary>NE with its tank calling for water (level 900) and valve KNE closed.</summary>
+        /// <summary>NE with its tank low (level 300) and valve KNE closed.</summary>
         static ProcessNE StartNe(int meter)
         {
             Farm.Setup();
-            Db.Set(101, 8100); Db.Set(102, 0); Db.Set(103, meter);
+            Db.Set(101, 2700); Db.Set(102, 0); Db.Set(103, meter);
             var ne = new ProcessNE { AppDir = WorkData.AppDir };
             ne.Init();
             ne.StartProcess();
@@ -41,7 +41,7 @@ namespace RybFermaProcessServer.Tests
             {
                 Assert.True(Db.WaitValue(102, 1));
                 Db.Set(103, 150);
-                Db.Set(101, 3000);
+                Db.Set(101, 8100);
                 Assert.True(Db.WaitValue(102, 0));
                 Assert.True(Farm.WaitLog("ProcessNE.msg", "ДОЛИВ СВЕЖЕЙ ВОДЫ - 50", added));
             }
