@@ -3,8 +3,10 @@
 CREATE DATABASE IF NOT EXISTS rybferma CHARACTER SET utf8mb4;
 USE rybferma;
 
+-- Rows are kept in the poll's order (1, 2, 21, 3, 31, 4..10: start-of-production last, after all it stops).
 CREATE TABLE IF NOT EXISTS workprocess (
-    id INT NOT NULL PRIMARY KEY,
+    num INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    id INT NOT NULL UNIQUE,
     SostProcess INT NOT NULL DEFAULT 0,
     TimeStart DATETIME NULL,
     TimeCurrent DATETIME NULL

@@ -78,6 +78,7 @@ namespace RybFermaProcessServer
             this.components = new System.ComponentModel.Container();
             this.ServiceName = "RybFermaProcessServer";
             this.AutoLog = false;
+            this.CanPauseAndContinue = true;
         }
         /// <summary>
         /// Обработка события запуска системы

@@ -74,12 +74,20 @@ namespace RybFermaProcessServer.Tests
             service.StartService();
             try
             {
-                Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=4");
+                Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id IN (4, 31)");
                 Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=4") != DBNull.Value));
+                Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=31") != DBNull.Value));
                 int starts = Farm.Count("ProcessStartWork.msg", "ЗАПУСК РЕЖИМА [ПЕРВОНАЧАЛЬНОЕ НАПОЛНЕНИЕ ЁМКОСТЕЙ]");
+                int toppingStarts = Farm.Count("ProcessHotDoliv_T.msg", "ЗАПУСК РЕЖИМА");
+                int toppingEnds = Farm.Count("ProcessHotDoliv_T.msg", "ЗАВЕРШЕНИЕ РЕЖИМА");
                 Db.Exec("UPDATE workprocess SET SostProcess=1 WHERE id=10");
                 Assert.True(Farm.WaitLog("ProcessStartWork.msg", "ЗАПУСК РЕЖИМА [ПЕРВОНАЧАЛЬНОЕ НАПОЛНЕНИЕ ЁМКОСТЕЙ]", starts));
                 Assert.True(Db.WaitFor(() => Db.Sost(4) == 0));
+                // The top-up stays off: later polls do not start it again.
+                System.Threading.Thread.Sleep(3000);
+                Assert.Equal(0, Db.Sost(31));
+                Assert.Equal(toppingStarts, Farm.Count("ProcessHotDoliv_T.msg", "ЗАПУСК РЕЖИМА"));
+                Assert.Equal(toppingEnds + 1, Farm.Count("ProcessHotDoliv_T.msg", "ЗАВЕРШЕНИЕ РЕЖИМА"));
                 Assert.True(Db.WaitFor(() => Db.Sost(1) == 1 && Db.Sost(2) == 1 && Db.Sost(3) == 1));
                 Assert.True(Db.WaitFor(() => Db.Scalar("SELECT TimeCurrent FROM workprocess WHERE id=10") != DBNull.Value));
 
@@ -130,6 +138,44 @@ namespace RybFermaProcessServer.Tests
             finally
             {
                 service.StopService();
+            }
+        }
+
+        static void Signal(string signal, string pid)
+        {
+            Process.Start("kill", "-" + signal + " " + pid).WaitForExit();
+        }
+
+        [Fact]
+        public void MonoServicePausesAndContinuesOnSignals()
+        {
+            Farm.Setup();
+            string lockFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".lock");
+            int starts = Farm.Count("RybFermaService.log", "Start server RybFermaProcessServer [OnStart]");
+            int pauses = Farm.Count("RybFermaService.log", "Pause server RybFermaProcessServer [OnPause]");
+            int continues = Farm.Count("RybFermaService.log", "Continue server RybFermaProcessServer [OnContinue]");
+            var start = new ProcessStartInfo("mono-service", "--no-daemon -l:" + lockFile + " RybFermaProcessServer.exe")
+            {
+                WorkingDirectory = WorkData.AppDir,
+                UseShellExecute = false,
+            };
+            using (var service = Process.Start(start))
+            {
+                Assert.True(Farm.WaitLog("RybFermaService.log", "Start server RybFermaProcessServer [OnStart]", starts));
+                string pid = File.ReadAllText(lockFile).Trim();
+                try
+                {
+                    Signal("USR1", pid);
+                    Assert.True(Farm.WaitLog("RybFermaService.log", "Pause server RybFermaProcessServer [OnPause]", pauses));
+                    Signal("USR2", pid);
+                    Assert.True(Farm.WaitLog("RybFermaService.log", "Continue server RybFermaProcessServer [OnContinue]", continues));
+                }
+                finally
+                {
+                    Signal("TERM", pid);
+                    service.WaitForExit(10000);
+                    File.Delete(lockFile);
+                }
             }
         }
 
