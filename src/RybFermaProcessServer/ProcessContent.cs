@@ -46,6 +46,8 @@ namespace RybFermaProcessServer
 
         private int TimerInterval = 100;
         private System.Timers.Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
 
         private int Time_NG3 = 0;
         private int Time_NGV_BFP = 0;
@@ -311,12 +313,10 @@ namespace RybFermaProcessServer
         /// </summary>
         public void WorkOff()
         {
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop(); timer.Close();
-                // Waits one interval so that a tick already running can finish before the pumps
-                // are stopped and the valve is closed.
-                Thread.Sleep(TimerInterval);
                 timer = null;
             }
 
@@ -355,9 +355,10 @@ namespace RybFermaProcessServer
             // The timer is stopped for the whole tick so that OnTimer calls do not overlap when
             // one tick runs longer than TimerInterval. The finally block restarts it only when
             // timer is still set, so a tick that ends after StopProcess does not bring it back.
-            timer.Stop();
+            lock (timerLock)
             try
             {
+                timer.Stop();
                 WorkContentProcess cp = WorkData.GetProcessContentWorkProcess();
 
                 // Pump run times are re-read on every tick, so changes in the stored settings

@@ -33,6 +33,8 @@ namespace RybFermaProcessServer
         private RybFermaSensors.WaterValve _KS_BFP = new RybFermaSensors.WaterValve();
         //--
         private System.Timers.Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
         //--
         int TimerInterval = 20;
         UInt16 MinTemperature = 20;
@@ -192,13 +194,11 @@ namespace RybFermaProcessServer
         public void WorkOff()
         {
             // 1 - останавливаем таймер
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-                // One interval's sleep lets an in-flight tick finish before the top-up pump is
-                // switched off.
-                System.Threading.Thread.Sleep(TimerInterval);
                 timer = null;
             }
             //----
@@ -227,6 +227,7 @@ namespace RybFermaProcessServer
         //
         protected void OnTimer(Object sender, ElapsedEventArgs args)
         {
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();

@@ -29,6 +29,8 @@ namespace RybFermaProcessServer
         public string AppDir = "";
 
         private System.Timers.Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
         //---
         private RybFermaSensors.WaterTemperature _DTemperature = new RybFermaSensors.WaterTemperature();
         private RybFermaSensors.WaterLevel _LevelENAG = new RybFermaSensors.WaterLevel();
@@ -177,14 +179,11 @@ namespace RybFermaProcessServer
 
         public void WorkOff()
         {
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-                // The sleep gives an OnTimer already past its null check time to finish before
-                // timer is cleared and the pump is forced off, so a late cycle is less likely to
-                // switch it back on.
-                System.Threading.Thread.Sleep(TimerInterval);
                 timer = null;
             }
             if (_NasosDOLIV != null)
@@ -214,6 +213,7 @@ namespace RybFermaProcessServer
         protected void OnTimer(object sender, ElapsedEventArgs args)
         {
             string s;
+            lock (timerLock)
             if (timer != null)
             {
                 // The timer is stopped while one cycle runs so a slow sensor or database read

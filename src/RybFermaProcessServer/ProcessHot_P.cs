@@ -40,6 +40,8 @@ namespace RybFermaProcessServer
         }
         //
         private System.Timers.Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
         //--
         private RybFermaSensors.WaterTemperature _DTemperature = new RybFermaSensors.WaterTemperature();
         private RybFermaSensors.WaterLevel _LevelENE = new RybFermaSensors.WaterLevel();
@@ -190,13 +192,11 @@ namespace RybFermaProcessServer
         public void WorkOff()
         {
             // 1 - останавливаем таймер
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-                // The sleep of one interval gives a tick already in progress time to finish before
-                // the pumps are switched off below.
-                System.Threading.Thread.Sleep(TimerInterval);
                 timer = null;
             }
             //--
@@ -228,6 +228,7 @@ namespace RybFermaProcessServer
         {
             // A null timer means WorkOff or StopProcess has already run, so a tick that was queued
             // before the stop does nothing.
+            lock (timerLock)
             if (timer != null)
             {
                 // The timer is stopped for the whole tick so that a slow sensor read cannot

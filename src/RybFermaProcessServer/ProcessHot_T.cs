@@ -40,6 +40,8 @@ namespace RybFermaProcessServer
         }
         //
         private System.Timers.Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
         //--
         private RybFermaSensors.WaterTemperature _DTemperature = new RybFermaSensors.WaterTemperature();
         private RybFermaSensors.WaterLevel _LevelENE = new RybFermaSensors.WaterLevel();
@@ -185,13 +187,11 @@ namespace RybFermaProcessServer
         public void WorkOff()
         {
             // 1 - останавливаем таймер
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-                // The wait of one interval lets a running tick finish before the pumps are forced
-                // off.
-                System.Threading.Thread.Sleep(TimerInterval);
                 timer = null;
             }
             //--
@@ -223,6 +223,7 @@ namespace RybFermaProcessServer
         {
             // A null timer means the process is stopping, so a queued tick returns without
             // touching the pumps.
+            lock (timerLock)
             if (timer != null)
             {
                 // The timer is paused during the tick to prevent overlapping reads and writes from

@@ -91,6 +91,8 @@ namespace RybFermaProcessServer
         /// Таймер
         /// </summary>
         private System.Timers.Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
 
 
         /// <summary>
@@ -400,17 +402,13 @@ namespace RybFermaProcessServer
         /// </summary>
         public void WorkOff()
         {
+            // A tick waiting for the operator's message stops waiting once this is false.
+            IsProcessStart = false;
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-
-                //---
-
-                System.Threading.Thread.Sleep(TimerInterval);
-
-                //---
-
                 timer = null;
             }
 
@@ -627,6 +625,7 @@ namespace RybFermaProcessServer
         /// </summary>
         protected void OnTimer(object sender, System.Timers.ElapsedEventArgs args)
         {
+            lock (timerLock)
             if (timer != null)
             {
                 bool Res = false;
@@ -1200,11 +1199,11 @@ namespace RybFermaProcessServer
                 if (MessageWaitTime > 0)
                 {
                     // Loops MessageWaitTime+1 times at one second each and leaves as soon as the
-                    // operator clears the message; on the last pass the message is cleared here,
+                    // operator clears the message or the process is switched off; on the last pass the message is cleared here,
                     // so the screen does not keep showing it.
                     for (int i = 0; i <= MessageWaitTime; i++)
                     {
-                        if (WorkData.GetProcessIncubMessageWait() == "") break;
+                        if (WorkData.GetProcessIncubMessageWait() == "" || !IsProcessStart) break;
 
                         System.Threading.Thread.Sleep(1000);
                         if (i == MessageWaitTime) WorkData.ProcessIncubMessageWait(ID, 600, "");
@@ -1220,7 +1219,7 @@ namespace RybFermaProcessServer
                     // one-second steps (about ten hours).
                     for (int i = 0; i <= 36000; i++)
                     {
-                        if (WorkData.GetProcessIncubMessageWait() == "") break;
+                        if (WorkData.GetProcessIncubMessageWait() == "" || !IsProcessStart) break;
 
                         System.Threading.Thread.Sleep(1000);
                         if (i == 36000) WorkData.ProcessIncubMessageWait(ID, 600, "");

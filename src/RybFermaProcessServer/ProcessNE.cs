@@ -27,6 +27,8 @@ namespace RybFermaProcessServer
         private string DirNameProcessErr { get { return AppDir + "\\DataLog\\" + NameProcess + ".err"; } }
 
         private System.Timers.Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
 
         /// <summary>
         /// Day-meter reading taken when the valve was opened; the top-up amount logged later is the
@@ -192,13 +194,11 @@ namespace RybFermaProcessServer
         //Временная остановка работы процесса
         public void WorkOff()
         {
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-                // Waits one interval so a handler already running can reach its finally block, see
-                // a null timer and not restart it.
-                System.Threading.Thread.Sleep(TimerInterval);
                 timer = null;
             }
 
@@ -211,8 +211,7 @@ namespace RybFermaProcessServer
         {
             try
             {
-                // If ProcessStop throws, the finally still clears the flags, but WorkOff is
-                // skipped and the valve may stay open.
+                // ProcessStop logs a database failure and does not throw, so WorkOff always runs.
                 WorkData.ProcessStop(ID);
                 WorkOff();
             }
@@ -233,6 +232,7 @@ namespace RybFermaProcessServer
             string msgError = "";
             bool fl;
 
+            lock (timerLock)
             try
             {
                 // The timer is stopped while handling so slow database reads cannot overlap ticks;
@@ -269,8 +269,9 @@ namespace RybFermaProcessServer
                         else
                         {
                             // Example: opened at 1200 l, now 1350 l, logs 150 l. A zero total, as
-                            // after a day reset, skips the line.
-                            fl = ((_WM_NE.ValueDayLiters != 0) && (_WM_NE.ValueDayLiters > CountWater));
+                            // after a day reset, skips the line, and so does a valve not yet opened
+                            // by this process.
+                            fl = ((messKNE != "") && (_WM_NE.ValueDayLiters != 0) && (_WM_NE.ValueDayLiters > CountWater));
                             if (fl) WriteLog("ДОЛИВ СВЕЖЕЙ ВОДЫ - " + (_WM_NE.ValueDayLiters-CountWater).ToString() + "литр."); //долили 
                             WriteLog(Constants.constKNE_Off, ref messKNE, false);
                         }
@@ -297,6 +298,9 @@ namespace RybFermaProcessServer
 
                         fl = (_UNE.MsgError != "");
                         if (fl) { msgError = msgError + "ДАТЧИК УРОВНЯ[UNE] накопительной ёмкости:" + _UNE.MsgError + ";"; }
+
+                        fl = (_WM_NE.MsgError != "");
+                        if (fl) { msgError = msgError + "СЧЕТЧИК ВОДЫ[WM_NE] подачи холодной воды в накопительную ёмкость:" + _WM_NE.MsgError + ";"; }
 
                         fl = (msgError != "");
                         if (fl) msgError = "ОШИБКА: " + msgError;

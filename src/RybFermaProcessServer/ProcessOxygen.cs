@@ -38,6 +38,8 @@ namespace RybFermaProcessServer
 
 
         protected System.Timers.Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
         protected WaterGrNasos2 NG6 = new WaterGrNasos2();
         protected WaterGrNasos2 NGKV_EPV = new WaterGrNasos2();
         protected OxygenInWater DO = new OxygenInWater();
@@ -262,11 +264,11 @@ namespace RybFermaProcessServer
         /// </summary>
         public void WorkOff()
         {
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-                Thread.Sleep(TimerInterval);
                 timer = null;
             }
 
@@ -296,6 +298,7 @@ namespace RybFermaProcessServer
         /// </summary>
         private void OnTimer(object sender, ElapsedEventArgs args)
         {
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
@@ -411,9 +414,8 @@ namespace RybFermaProcessServer
                             str = str + "\r\nДАТЧИК СОДЕРЖАНИЯ КИСЛОРОДА[DO] в приемной ёмкости биофильтра:" + DO.MsgError;
                         }
 
-                        // The combined error text is written only when it changes. A recovered
-                        // state resets ErrorLoadStr to empty, so the same fault is logged again if
-                        // it recurs.
+                        // The combined error text is written only when it changes, so a fault that
+                        // comes back unchanged after a recovery is not written again.
                         if (str != "") str = "ОШИБКА: " + str;
 
                         if (ErrorLoadStr != str)

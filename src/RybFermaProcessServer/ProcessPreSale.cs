@@ -116,6 +116,8 @@ namespace RybFermaProcessServer
         protected string messKE_PPP = "";
 
         protected System.Timers.Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
         protected string ErrorLoadStr = "";
 
         protected string MessageWriteLog = "";
@@ -283,11 +285,11 @@ namespace RybFermaProcessServer
 
         public void WorkOff()
         {
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-                Thread.Sleep(TimerInterval);
                 timer = null;
             }
 
@@ -331,6 +333,7 @@ namespace RybFermaProcessServer
                 StopProcess();
             }
 
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();

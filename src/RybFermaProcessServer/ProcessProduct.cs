@@ -210,6 +210,8 @@ namespace RybFermaProcessServer
         private int TimerInterval = 100;            //Периодичность опроса УСО
 
         System.Timers.Timer timer = null;           //Таймер просмотра ручных команд
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
 
         /// <summary>
         /// The last error report written; used to log the combined report only when it changes.
@@ -428,14 +430,11 @@ namespace RybFermaProcessServer
         /// </summary>
         public void WorkOff()
         {
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-
-                //Чтобы отработалось последнее событие
-                System.Threading.Thread.Sleep(TimerInterval);
-
                 timer = null;
             }
 
@@ -479,6 +478,7 @@ namespace RybFermaProcessServer
         /// <param name="args"></param>
         protected void OnTimer(object sender, ElapsedEventArgs args)
         {
+            lock (timerLock)
             if (timer != null)
             {
                 // The timer is stopped for the whole tick so a slow database or device read cannot
@@ -586,8 +586,9 @@ namespace RybFermaProcessServer
                                 // CountWater is the meter value taken when NG4 last started, so
                                 // this is the volume drained since then. With 1500 at start and
                                 // 1650 now it logs 150 litres. WriteLog drops the line when it is
-                                // the same as the last one, so it is not repeated every tick.
-                                if (_WM_BFP.ValueDayLiters != 0 && _WM_BFP.ValueDayLiters > CountWater)
+                                // the same as the last one, so it is not repeated every tick. Nothing
+                                // is logged before NG4 has been seen on.
+                                if (NG4MessageLog != "" && _WM_BFP.ValueDayLiters != 0 && _WM_BFP.ValueDayLiters > CountWater)
                                     WriteLog("СЛИВ ГРЯЗНОЙ ВОДЫ - " + (_WM_BFP.ValueDayLiters - CountWater).ToString() + " литр.");
 
                                 WriteLog(Constants.constNG4_Off, ref NG4MessageLog, false);

@@ -186,6 +186,8 @@ namespace RybFermaProcessServer
         /// Период сканирования состояния и условий управленяи процессом 
         /// </summary>
         private Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
 
         /// <summary>
         /// Последнее сообщение записанное в ЛОГ-файл *.msg
@@ -552,13 +554,13 @@ namespace RybFermaProcessServer
         /// </summary>
         public void WorkOff()
         {
+            // A tick waiting for the operator's message stops waiting once this is false.
+            IsProcessStart = false;
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-                // Waits one period, presumably so that a tick already running can finish before
-                // the valves are closed.
-                Thread.Sleep(TimerInterval);
                 timer = null;
             }
             // Both valves are closed even when there was no timer.
@@ -639,6 +641,7 @@ namespace RybFermaProcessServer
         /// <param name="args"></param>
         protected void OnTimer(Object sender, ElapsedEventArgs args)
         {
+            lock (timerLock)
             if(timer != null)
             {
                 bool prStop = false;
@@ -1034,7 +1037,8 @@ namespace RybFermaProcessServer
             if(MessageWait != "")
             {
                 // Sends the message and its timeout to the database, where the operator sees it.
-                // The loop then waits for the text to be cleared there.
+                // The loop then waits for the text to be cleared there, or for the process to be
+                // switched off.
                 WorkData.ProcessSpawningMessageWait(ID, MessageWaitTime, MessageWait);
                 if(MessageWaitTime > 0)
                 {
@@ -1043,7 +1047,7 @@ namespace RybFermaProcessServer
                     // each pass so the valve logs stay current, and the result is ignored.
                     for(int i = 0; i <= MessageWaitTime; i++)
                     {
-                        if(WorkData.GetProcessSpawningMessageWait() == "") break;
+                        if(WorkData.GetProcessSpawningMessageWait() == "" || !IsProcessStart) break;
                         Thread.Sleep(1000);
                         if(i >= MessageWaitTime) WorkData.ProcessSpawningMessageWait(ID, 600, ""); //Время просмотра сообщений ограничиваем
                         ReadValueAndInfoLog();
@@ -1054,7 +1058,7 @@ namespace RybFermaProcessServer
                     //Сообщение отображается до нажатия "ОК "
                     for(int i = 0; i <= 36000; i++)
                     {
-                        if(WorkData.GetProcessSpawningMessageWait() == "") break;
+                        if(WorkData.GetProcessSpawningMessageWait() == "" || !IsProcessStart) break;
                         Thread.Sleep(1000);
                         if(i >= 36000) WorkData.ProcessSpawningMessageWait(ID, 600, ""); //Время просмотра сообщений ограничиваем
                         ReadValueAndInfoLog();

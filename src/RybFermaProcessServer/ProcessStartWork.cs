@@ -97,6 +97,8 @@ namespace RybFermaProcessServer
         }
         protected int TimerInterval = 100;
         protected System.Timers.Timer timer = null;
+        // Held by a tick and by WorkOff, so a stop waits for a tick that is still running.
+        private readonly object timerLock = new object();
 
         protected string ErrorLoadStr = "";
         protected string MessageWriteLog = "";
@@ -150,11 +152,11 @@ namespace RybFermaProcessServer
         /// </summary>
         public void WorkOff()
         {
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();
                 timer.Close();
-                Thread.Sleep(TimerInterval);
                 timer = null;
             }
 
@@ -184,6 +186,7 @@ namespace RybFermaProcessServer
         /// </summary>
         protected void OnTimer(object sender, ElapsedEventArgs args)
         {
+            lock (timerLock)
             if (timer != null)
             {
                 timer.Stop();

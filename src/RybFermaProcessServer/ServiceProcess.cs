@@ -15,6 +15,8 @@ namespace RybFermaProcessServer
     public class ServiceProcess : ServiceBase
     {
         System.Timers.Timer timer;
+        // Held by a polling pass and by OnStop, so a stop waits for a pass that is still running.
+        private readonly object timerLock = new object();
         private ProcessNE wProcessNE1;                           // Объект работы с ПИ для НЕ             
         private ProcessHot_P wProcessHot_P1;                     // Объект работы с ПИ для горячей воды поддержание
         private ProcessHot_T wProcessHot_T1;                     // Объект работы с ПИ для горячей воды поддержание
@@ -121,6 +123,7 @@ namespace RybFermaProcessServer
             try
             {
                 // Guards against a tick arriving after OnStop has cleared the timer.
+                lock (timerLock)
                 if (timer != null)
                 {
                     // Stopped for the whole pass so a slow cycle is not re-entered by the next
@@ -492,13 +495,12 @@ namespace RybFermaProcessServer
                 try
                 {
                     // Выключаем таймер
+                    lock (timerLock)
                     if (timer != null)
                     {
                         timer.Stop();
                         timer.Close();
-                        // Gives an Elapsed handler already running a moment to finish before
-                        // controllers are switched off.
-                        Thread.Sleep(500);
+                        timer = null;
                     }
 
                     // Запускаем на выключение все объекты

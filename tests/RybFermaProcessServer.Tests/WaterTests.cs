@@ -1,3 +1,6 @@
+using System.Threading;
+using System.Threading.Tasks;
+using MySql.Data.MySqlClient;
 using RybFerma;
 using Xunit;
 
@@ -113,6 +116,30 @@ namespace RybFermaProcessServer.Tests
             {
                 doliv.StopProcess();
             }
+        }
+
+        [Fact]
+        public void HotDolivPStopWaitsForATickStillReadingItsSensors()
+        {
+            Farm.Setup();
+            Db.Set(401, 3000); Db.Set(402, 0); Db.Set(403, 0);
+            Db.Set(202, 5400); Db.Set(201, 250);
+            var doliv = new ProcessHotDoliv_P { AppDir = WorkData.AppDir };
+            doliv.Init();
+            using (var con = new MySqlConnection(Db.Conn))
+            {
+                // Slow reads: the first tick waits on readdata until the stop has begun.
+                con.Open();
+                new MySqlCommand("LOCK TABLES readdata WRITE", con).ExecuteNonQuery();
+                doliv.StartProcess();
+                Thread.Sleep(500);
+                Task stop = Task.Run(() => doliv.StopProcess());
+                Thread.Sleep(1000);
+                new MySqlCommand("UNLOCK TABLES", con).ExecuteNonQuery();
+                Assert.True(stop.Wait(10000));
+            }
+            Thread.Sleep(500);
+            Assert.Equal(0, Db.Value(402));
         }
 
         [Fact]
