@@ -190,9 +190,7 @@ namespace RybFermaProcessServer
                 CycleWork.Cycle3_MessageEnd = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle3_MessageEnd"), "");
                 CycleWork.Cycle4_MessageEnd = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle4_MessageEnd"), "");
 
-                // This reads key Cycle1_MessageEndInfo into the start-info field; changing it
-                // changes which ini key supplies this message.
-                CycleWork.Cycle1_MessageStartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle1_MessageEndInfo"), "");
+                CycleWork.Cycle1_MessageStartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle1_MessageStartInfo"), "");
                 CycleWork.Cycle1_Message1StartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle1_Message1StartInfo"), "");
                 CycleWork.Cycle1_Message2StartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle1_Message2StartInfo"), "");
                 CycleWork.Cycle1_Message3StartInfo = Utils.ObjToStr(ini.ReadINI("MAIN", "Cycle1_Message3StartInfo"), "");

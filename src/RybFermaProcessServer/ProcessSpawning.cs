@@ -584,6 +584,7 @@ namespace RybFermaProcessServer
                     if(StartCycleProcess.IsRunning == true)
                     StartCycleProcess.Stop();
                 }
+                StopTimerWaitOn();
 
                 WorkOff();
             }
@@ -671,6 +672,8 @@ namespace RybFermaProcessServer
                                     StartCycleProcess = new Stopwatch();
                                     StartCycleProcess.Start();
                                 }
+                                // Starts the clock again after a pause by the error branch.
+                                if(StartCycleProcess.IsRunning == false) StartCycleProcess.Start();
                                 if(startLenUENP == -1)
                                 {
                                     // Filling starts only when the tank is at its normal level and
@@ -743,8 +746,8 @@ namespace RybFermaProcessServer
                                         StartKN_ENP();
                                     }
                                 }
-                                // Time limit on filling, in minutes.
-                                if(StartCycleProcess.Elapsed.TotalMinutes > TimeENP)
+                                // Time limit on filling, in minutes, unless filling has just ended.
+                                if(StartCycleProcess != null && StartCycleProcess.Elapsed.TotalMinutes > TimeENP)
                                 {
                                     WriteLog(@"ЗАВЕРШЕНИЕ ЗАПОЛНЕНИЯ НЕРЕСТОВОГО БАССЕЙНА(ПО ВРЕМЕНИ)");
                                     WorkData.ProcessSpawningWorkCurrent(ID, 0, 1);
@@ -970,7 +973,7 @@ namespace RybFermaProcessServer
                                 if(StartCycleProcess.IsRunning == true)
                                 StartCycleProcess.Stop();
                             }
-                            if(_WorksDeviceTimer.IsPause == false) _WorksDeviceTimer.Pause();
+                            if(_WorksDeviceTimer != null && _WorksDeviceTimer.IsPause == false) _WorksDeviceTimer.Pause();
                         }
                         if (TENP.Temperature < MinT_ENP)
                         {
@@ -980,7 +983,7 @@ namespace RybFermaProcessServer
                                 if(StartCycleProcess.IsRunning == true) 
                                 StartCycleProcess.Stop();
                             }
-                            if(_WorksDeviceTimer.IsPause == false) _WorksDeviceTimer.Pause();
+                            if(_WorksDeviceTimer != null && _WorksDeviceTimer.IsPause == false) _WorksDeviceTimer.Pause();
                         }
                         if(UENT.Level < UENT.LevelSU)
                         {
@@ -990,7 +993,7 @@ namespace RybFermaProcessServer
                                 if(StartCycleProcess.IsRunning == true) 
                                 StartCycleProcess.Stop();
                             }
-                            if(_WorksDeviceTimer.IsPause == false) _WorksDeviceTimer.Pause();
+                            if(_WorksDeviceTimer != null && _WorksDeviceTimer.IsPause == false) _WorksDeviceTimer.Pause();
                         }
                         if(UENP.Level < UENP.LevelSU)
                         {
@@ -1000,7 +1003,7 @@ namespace RybFermaProcessServer
                                 if(StartCycleProcess.IsRunning == true)
                                 StartCycleProcess.Stop();
                             }
-                            if(_WorksDeviceTimer.IsPause == false) _WorksDeviceTimer.Pause();
+                            if(_WorksDeviceTimer != null && _WorksDeviceTimer.IsPause == false) _WorksDeviceTimer.Pause();
                         }
                     }
                 }

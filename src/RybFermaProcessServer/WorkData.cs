@@ -1277,7 +1277,7 @@ namespace RybFermaProcessServer
                     cmd.CommandType = System.Data.CommandType.StoredProcedure;
                     cmd.Parameters.AddWithValue("@mID", id);
                     cmd.Parameters["@mID"].Direction = System.Data.ParameterDirection.Input;
-                    cmd.Parameters.AddWithValue("@mValue", MySqlDbType.Double);
+                    cmd.Parameters.Add("@mValue", MySqlDbType.Double);
                     cmd.Parameters["@mValue"].Direction = System.Data.ParameterDirection.Output;
                     cmd.ExecuteNonQuery();
                     // The output value is converted with Utils.ObjToDouble.

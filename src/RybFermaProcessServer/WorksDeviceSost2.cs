@@ -45,8 +45,8 @@ namespace RybFermaProcessServer
             _timerWorks = new System.Threading.Timer(new TimerCallback(TimeCount), _WorksDevices, 0, 100);
         }
         /// <summary>
-        /// Replacing _WorksDevices changes what the properties report. The timer callback keeps
-        /// updating the object it was created with.
+        /// Replacing _WorksDevices changes what the properties report. The timer is disposed, so
+        /// no callback goes on updating the object it was created with.
         /// </summary>
         public void StopTimer()
         {
@@ -54,6 +54,7 @@ namespace RybFermaProcessServer
             _WorksDevices.SostOn1 = false;
             _WorksDevices.SostOn2 = false;
             _WorksDevices = new WorksDeviceSost2OnOff();
+            if (_timerWorks != null) _timerWorks.Dispose();
             _timerWorks = null;
         }
 

@@ -53,9 +53,11 @@ namespace RybFermaProcessServer
         }
         public void StopTimer()
         {
+            IsStartTimer = false;
             _WorksDevices.SostOn1 = false;
             _WorksDevices.SostOn2 = false;
             _WorksDevices = new WorksDeviceSost3OnOff();
+            if (_timerWorks != null) _timerWorks.Dispose();
             _timerWorks = null;
         }
         /// <summary>
@@ -78,10 +80,11 @@ namespace RybFermaProcessServer
                 if (elapsedMs >= workOn)
                 {
                     ((WorksDeviceSost3OnOff)obj).WorksTimer.Restart();
-                    // Each flag is inverted independently at the end of every period.
-                    if (((WorksDeviceSost3OnOff)obj).SostOn1) ((WorksDeviceSost3OnOff)obj).SostOn1 = false; else ((WorksDeviceSost3OnOff)obj).SostOn1 = true;
-                    if (((WorksDeviceSost3OnOff)obj).SostOn2) ((WorksDeviceSost3OnOff)obj).SostOn2 = false; else ((WorksDeviceSost3OnOff)obj).SostOn2 = true;
-                    if (((WorksDeviceSost3OnOff)obj).SostOn3) ((WorksDeviceSost3OnOff)obj).SostOn3 = false; else ((WorksDeviceSost3OnOff)obj).SostOn3 = true;
+                    // The state moves on at the end of every period: 1 to 2, 2 to 3, 3 to 1.
+                    bool sost3 = ((WorksDeviceSost3OnOff)obj).SostOn3;
+                    ((WorksDeviceSost3OnOff)obj).SostOn3 = ((WorksDeviceSost3OnOff)obj).SostOn2;
+                    ((WorksDeviceSost3OnOff)obj).SostOn2 = ((WorksDeviceSost3OnOff)obj).SostOn1;
+                    ((WorksDeviceSost3OnOff)obj).SostOn1 = sost3;
                 }
             }
 

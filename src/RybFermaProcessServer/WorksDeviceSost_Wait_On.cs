@@ -54,8 +54,10 @@ namespace RybFermaProcessServer
 
         public void StopTimer()
         {
+            IsStartTimer = false;
             _WorksDevices = new WorksDeviceSostOnOff();
             _WorksDevices.SostOn = false;
+            if (_timerWorks != null) _timerWorks.Dispose();
             _timerWorks = null;
         }
 

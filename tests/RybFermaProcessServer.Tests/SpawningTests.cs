@@ -107,6 +107,27 @@ namespace RybFermaProcessServer.Tests
         }
 
         [Fact]
+        public void ColdTanksRightAfterACycleEndsAreEachLogged()
+        {
+            WarmFullTanks();
+            // Cycle 1 ends on its first tick; cycle 2 sets up its valve program a tick later.
+            Db.Exec("INSERT INTO processspawning (id, workCycle0_Time, Cycle1_Time, Cycle2_Time, Cycle2_Wait, Cycle2_NasosOn) VALUES (5, 1, 0, 10, 1, 58)");
+            int ended = Farm.Count("ProcessSpawning.msg", "ЦИКЛ 1 НЕРЕСТА ЗАВЕРШЁН");
+            int cold = Farm.Count("ProcessSpawning.err", "Температура воды в ёмкости нагрева производителя ниже допустимого значения (24)");
+            var spawning = Start();
+            try
+            {
+                Assert.True(Farm.WaitLog("ProcessSpawning.msg", "ЦИКЛ 1 НЕРЕСТА ЗАВЕРШЁН", ended));
+                Db.Set(301, 200); Db.Set(201, 200);
+                Assert.True(Farm.WaitLog("ProcessSpawning.err", "Температура воды в ёмкости нагрева производителя ниже допустимого значения (24)", cold));
+            }
+            finally
+            {
+                spawning.StopProcess();
+            }
+        }
+
+        [Fact]
         public void ColdOrLowWaterPausesTheCycleAndIsLogged()
         {
             WarmFullTanks();
