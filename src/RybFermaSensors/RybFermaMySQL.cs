@@ -111,8 +111,7 @@ namespace RybFermaSensors
                     using (MySql.Data.MySqlClient.MySqlDataReader reader = cmd.ExecuteReader())
                     {
                         // Only the first matching row is used. With no row or any failure the
-                        // default comes back with id -1. A failure after the id column is read can
-                        // still return that id, with the later values left at 0.
+                        // default comes back with id -1.
                         while (reader.Read())
                         {
                             tmp.id = reader.GetInt32(0);
@@ -126,7 +125,7 @@ namespace RybFermaSensors
                 }
                 catch
                 {
-                    return tmp;
+                    return new ReadDataForID();
                 }
             }
             return tmp;
@@ -166,7 +165,7 @@ namespace RybFermaSensors
             return TmpVal;
         }
         //=========================================================
-        public static void WriteToSQL_Valve(string ConnStrSQL, WaterValve valve, ushort value)
+        public static string WriteToSQL_Valve(string ConnStrSQL, WaterValve valve, ushort value)
         {
             string command = "";
             string idWrite = "";
@@ -204,8 +203,8 @@ namespace RybFermaSensors
                     ValueBit = (value == 1 ? "1" : "0");
                 }
             }
-            // If neither id is set, nothing is queued and the caller gets no signal. Insert
-            // failures are also swallowed.
+            // If neither id is set, nothing is queued and a configuration error is returned, as is
+            // an insert failure; an empty string means the command row was inserted.
             if (idWrite != "")
             {
                 // TypeData is always queued as 1 and Value2 to Value4 as 0. The full value goes
@@ -221,11 +220,14 @@ namespace RybFermaSensors
                     myCmd.ExecuteNonQuery();
                 }
             }
-            catch 
+            catch (Exception ex)
             {
-                
+                return "Ошибка записи MySQL(WriteToSQL_Valve) :" + ex.Message;
             }
             }
+            else
+                return "Ошибка настройки устройства [" + valve.ID.ToString() + "]";
+            return "";
         }
         //=========================================================
         public static string WriteToSQL_WriteData(string ConnStrSQL, SensorBaseClass sensor, ushort value)
@@ -250,9 +252,8 @@ namespace RybFermaSensors
                     ValueBit = ((value > 0) ? "1" : "0");
                 }
             }
-            // This block runs after the read block, so when both ids are set the write id and
-            // register replace the read ones. If BitWrite is 0 while Bit is not, BitSeting and
-            // NumBit keep the values taken from the read settings.
+            // This block runs after the read block, so when both ids are set the write id, register
+            // and write bit replace the read ones; with BitWrite 0 the whole value is written.
             if (sensor.IDWrite >= 0)
             {
                 idWrite = sensor.IDWrite.ToString();
@@ -262,6 +263,12 @@ namespace RybFermaSensors
                     BitSeting = "1";
                     NumBit = sensor.BitWrite.ToString();
                     ValueBit = ((value > 0) ? "1" : "0");
+                }
+                else
+                {
+                    BitSeting = "0";
+                    NumBit = "0";
+                    ValueBit = "0";
                 }
             }
             // An empty idWrite means neither id is 0 or greater. The device id is then reported as

@@ -109,6 +109,11 @@ namespace RybFermaSensors
                         ReadDataForID RDError;
                         
                         RD = RybFermaMySQL.MySQLReadDB_ReadData(connSQLString, IDRead);
+                        if (RD.id == -1)
+                        {
+                            MsgError = String.Format("Ошибка чтения устройства [{0}]", IDRead);
+                            return false;
+                        }
                         Value = RD.value;
                         Value2 = RD.value2;
                         Value3 = RD.value3;
@@ -155,9 +160,9 @@ namespace RybFermaSensors
                     return false;
                 }
             }
-            catch
+            catch (Exception e)
             {
-                // On an exception MsgError stays empty, so callers see a failure with no text.
+                MsgError = String.Format("Ошибка чтения устройства [{0}]: {1}", IDRead, e.Message);
                 return false;
             }
 
@@ -177,8 +182,9 @@ namespace RybFermaSensors
                     MsgError = "Ошибка не определен параметр connSQLString для устройства [" + ID.ToString() + "]";
                    
             }
-            catch
+            catch (Exception e)
             {
+                MsgError = String.Format("Ошибка записи устройства [{0}]: {1}", ID, e.Message);
                 return false;
             }
             return MsgError == "";

@@ -243,6 +243,8 @@ namespace RybFermaSensors
 
         //таймер работы
         private System.Threading.Timer _timerWorks = null;
+        // Held by a tick and by StopTimer, so a stop waits for a tick that is still switching.
+        private readonly object timerLock = new object();
         private int WorksProcess_On = 0;
 
         //запуск таймера
@@ -265,6 +267,7 @@ namespace RybFermaSensors
         {
             if (obj != null)
             {
+                lock (((WaterGrNasos2)obj).timerLock)
                 if (((WaterGrNasos2)obj).WorksTimer != null)
                 {
                     // The swap follows the last read state of pump 1, not the command sent, so
@@ -293,13 +296,16 @@ namespace RybFermaSensors
         //остановка таймера
         public void StopTimer()
         {
-            // Stopwatch and timer are cleared before the pumps are switched off, so a late tick
-            // finds WorksTimer null and does nothing.
-            if (WorksTimer != null) WorksTimer.Stop();
-            WorksTimer = null;
+            // Stopwatch and timer are cleared before the pumps are switched off, once a tick still
+            // running has finished, so a late tick finds WorksTimer null and does nothing.
+            lock (timerLock)
+            {
+                if (WorksTimer != null) WorksTimer.Stop();
+                WorksTimer = null;
 
-            if (_timerWorks != null) _timerWorks.Dispose();
-            _timerWorks = null;
+                if (_timerWorks != null) _timerWorks.Dispose();
+                _timerWorks = null;
+            }
 
             WriteValue(1, false);   
             WriteValue(2, false);

@@ -33,6 +33,8 @@ namespace RybFermaSensors
 
         private Stopwatch WorksTimer;
         private System.Threading.Timer _timerWorks = null;
+        // Held by a tick and by StopTimer, so a stop waits for a tick that is still switching.
+        private readonly object timerLock = new object();
         private int WorksProcess_On = 0;
         private bool _IsStarted = false;
 
@@ -237,6 +239,7 @@ namespace RybFermaSensors
         {
             if (obj != null)
             {
+                lock (((WaterGrNasos3)obj).timerLock)
                 if (((WaterGrNasos3)obj).WorksTimer != null)
                 {
                     if (((WaterGrNasos3)obj).TypeOnNasos > 0)
@@ -301,17 +304,21 @@ namespace RybFermaSensors
         }
 
         /// <summary>
-        /// The started flag is cleared and the timer disposed before the off commands, so a pending
-        /// tick has no timer to restart rotation. All three pumps end switched off.
+        /// The started flag is cleared and the timer disposed before the off commands, once a tick
+        /// still running has finished, so a pending tick has no timer to restart rotation. All
+        /// three pumps end switched off.
         /// </summary>
         public void StopTimer()
         {
-            _IsStarted = false;
-            if (WorksTimer != null) WorksTimer.Stop();
-            WorksTimer = null;
+            lock (timerLock)
+            {
+                _IsStarted = false;
+                if (WorksTimer != null) WorksTimer.Stop();
+                WorksTimer = null;
 
-            if (_timerWorks != null) _timerWorks.Dispose();
-            _timerWorks = null;
+                if (_timerWorks != null) _timerWorks.Dispose();
+                _timerWorks = null;
+            }
 
             WriteValue(1, false);
             WriteValue(2, false);
@@ -447,6 +454,8 @@ namespace RybFermaSensors
                         }
                         else CountErrPotok1++;
                     }
+                    // Flow is seen, so only no-flow reads in a row count towards a trip.
+                    else CountErrPotok1 = 0;
                 }
             }
             else return false;

@@ -46,6 +46,8 @@ namespace RybFermaSensors
                         // Runs after a trip as well, so the counter restarts at 1 rather than 0.
                         this.CountErrPotok1++;
                     }
+                    // Flow is seen, so only no-flow reads in a row count towards a trip.
+                    else this.CountErrPotok1 = 0;
                 }                
             }
             else return false;

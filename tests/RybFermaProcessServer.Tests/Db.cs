@@ -33,11 +33,11 @@ namespace RybFermaProcessServer.Tests
             }
         }
 
-        /// <summary>Every process off, no device rows, an empty command queue, no meter day.</summary>
+        /// <summary>Every process off, every device row at 0, an empty command queue, no meter day.</summary>
         public static void Reset()
         {
             Exec("UPDATE workprocess SET SostProcess=0, TimeStart=NULL, TimeCurrent=NULL");
-            Exec("DELETE FROM readdata");
+            Exec("UPDATE readdata SET Value=0, Value2=0, Value3=0, Value4=0");
             Exec("DELETE FROM writedata");
             Exec("DELETE FROM counterday");
             Exec("DELETE FROM processincub");

@@ -129,7 +129,7 @@ namespace RybFermaProcessServer.Tests
         public void OxygenSensorErrorStopsTheGroupsAndIsLogged()
         {
             var oxygen = StartOxygen();
-            int errors = Farm.Count("ProcessOxygen.err", "ОШИБКА:");
+            int errors = Farm.Count("ProcessOxygen.err", "ДАТЧИК СОДЕРЖАНИЯ КИСЛОРОДА[DO]");
             try
             {
                 Assert.True(Db.WaitValue(1101, 1));

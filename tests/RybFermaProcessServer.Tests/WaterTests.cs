@@ -202,5 +202,36 @@ namespace RybFermaProcessServer.Tests
                 ne.StopProcess();
             }
         }
+
+        [Fact]
+        public void NeTakesADeviceWithNoReadingForAReadError()
+        {
+            Farm.Setup();
+            Db.Set(101, 2700); Db.Set(103, 0);
+            Db.Exec("DELETE FROM readdata WHERE Id=102");
+            int errors = Farm.Count("ProcessNE.err", "Ошибка чтения устройства [102]");
+            var ne = new ProcessNE { AppDir = WorkData.AppDir };
+            ne.Init();
+            ne.StartProcess();
+            try
+            {
+                Assert.True(Farm.WaitLog("ProcessNE.err", "Ошибка чтения устройства [102]", errors));
+                Assert.Equal(0, System.Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM writedata WHERE id=102")));
+            }
+            finally
+            {
+                ne.StopProcess();
+                Db.Set(102, 0);
+            }
+        }
+
+        [Fact]
+        public void ValveReadThroughABitIsWrittenWholeToAWriteRegisterWithNoBit()
+        {
+            Farm.Setup();
+            var valve = new RybFermaSensors.WaterValve { IDRead = 9001, Bit = 3, IDWrite = 9002, connSQLString = WorkData.ConnStrSQL };
+            Assert.True(valve.WriteValue(true));
+            Assert.Equal(0, System.Convert.ToInt32(Db.Scalar("SELECT BitSeting FROM writedata WHERE id=9002")));
+        }
     }
 }
