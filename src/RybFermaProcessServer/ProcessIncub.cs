@@ -412,7 +412,9 @@ namespace RybFermaProcessServer
 
             //----------------
 
-            StopNI();
+            // Commanded off whatever the last read showed, since the last tick may have just
+            // switched it on.
+            NI.WriteValue(false);
         }
 
 

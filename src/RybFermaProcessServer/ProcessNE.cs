@@ -203,7 +203,9 @@ namespace RybFermaProcessServer
             }
 
             //выключаем устройство KNE
-            StopKNE();
+            // Commanded closed whatever the last read showed, since the last tick may have just
+            // opened it.
+            _KNE.WriteValue(false);
         }
 
         //Остановка работы процесса

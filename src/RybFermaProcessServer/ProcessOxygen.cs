@@ -272,8 +272,10 @@ namespace RybFermaProcessServer
                 timer = null;
             }
 
-            StopNG6();
-            StopNGKV_EPV();
+            // Each group is stopped whatever its units last read, since the last tick may have
+            // just started it.
+            NG6.StopTimer();
+            NGKV_EPV.StopTimer();
         }
 
         public void StopProcess()

@@ -293,8 +293,10 @@ namespace RybFermaProcessServer
                 timer = null;
             }
 
-            StopNPPP();
-            StopKE_PPP();
+            // Commanded off whatever the last read showed, since the last tick may have just
+            // switched one on.
+            NPPP.WriteValue(false);
+            KE_PPP.WriteValue(false);
         }
 
         /// <summary>

@@ -438,12 +438,14 @@ namespace RybFermaProcessServer
                 timer = null;
             }
 
-            NG1Stop();
-            NG2Stop();
-            NG4Stop();
-            NG5Stop();
-            NGV_EPVStop();
-            NGV_PE_EPVStop();
+            // Each group is stopped whatever its pumps last read, since the last tick may have just
+            // started it.
+            _NG1.StopTimer();
+            _NG2.StopTimer();
+            _NG4.StopTimer();
+            _NG5.StopTimer();
+            _NGV_EPV.StopTimer();
+            _NGV_PE_EPV.StopTimer();
 
             timer = null;
         }

@@ -563,9 +563,10 @@ namespace RybFermaProcessServer
                 timer.Close();
                 timer = null;
             }
-            // Both valves are closed even when there was no timer.
-            StopKN_ENT();
-            StopKN_ENP();
+            // Both valves are closed even when there was no timer, whatever the last read showed,
+            // since the last tick may have just opened one.
+            KN_ENT.WriteValue(false);
+            KN_ENP.WriteValue(false);
         }
 
         /// <summary>

@@ -119,27 +119,26 @@ namespace RybFermaProcessServer.Tests
         }
 
         [Fact]
-        public void HotDolivPStopWaitsForATickStillReadingItsSensors()
+        public void NeStopClosesTheValveAfterATickStillReadingItsSensors()
         {
             Farm.Setup();
-            Db.Set(401, 3000); Db.Set(402, 0); Db.Set(403, 0);
-            Db.Set(202, 5400); Db.Set(201, 250);
-            var doliv = new ProcessHotDoliv_P { AppDir = WorkData.AppDir };
-            doliv.Init();
+            Db.Set(101, 2700); Db.Set(102, 0); Db.Set(103, 0);
+            var ne = new ProcessNE { AppDir = WorkData.AppDir };
+            ne.Init();
             using (var con = new MySqlConnection(Db.Conn))
             {
                 // Slow reads: the first tick waits on readdata until the stop has begun.
                 con.Open();
                 new MySqlCommand("LOCK TABLES readdata WRITE", con).ExecuteNonQuery();
-                doliv.StartProcess();
+                ne.StartProcess();
                 Thread.Sleep(500);
-                Task stop = Task.Run(() => doliv.StopProcess());
+                Task stop = Task.Run(() => ne.StopProcess());
                 Thread.Sleep(1000);
                 new MySqlCommand("UNLOCK TABLES", con).ExecuteNonQuery();
                 Assert.True(stop.Wait(10000));
             }
             Thread.Sleep(500);
-            Assert.Equal(0, Db.Value(402));
+            Assert.Equal(0, Db.Value(102));
         }
 
         [Fact]
