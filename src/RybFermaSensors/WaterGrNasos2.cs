@@ -257,7 +257,9 @@ namespace RybFermaSensors
             WriteValue(1, true);   //первичный запуск Насоса 1
             WriteValue(2, false);   
 
-            // Checks every 500 ms, so a shift may overrun its time by up to half a second.
+            // Checks every 500 ms, so a shift may overrun its time by up to half a second. A start
+            // while started replaces the running timer rather than adding a second one.
+            if (_timerWorks != null) _timerWorks.Dispose();
             _timerWorks = new System.Threading.Timer(TimeCount, this, 0, 500);
             _IsStarted = true;
         }

@@ -229,7 +229,9 @@ namespace RybFermaSensors
 
             WorksTimer.Start();
             // Callbacks run on thread-pool threads, starting immediately. The group itself is
-            // passed as the state object.
+            // passed as the state object. A start while started replaces the running timer
+            // rather than adding a second one.
+            if (_timerWorks != null) _timerWorks.Dispose();
             _timerWorks = new System.Threading.Timer(TimeCount, this, 0, 500);
 
             _IsStarted = true; 
