@@ -1,5 +1,4 @@
 using System.Threading;
-using System.Threading.Tasks;
 using MySql.Data.MySqlClient;
 using RybFerma;
 using Xunit;
@@ -132,10 +131,11 @@ namespace RybFermaProcessServer.Tests
                 new MySqlCommand("LOCK TABLES readdata WRITE", con).ExecuteNonQuery();
                 ne.StartProcess();
                 Thread.Sleep(500);
-                Task stop = Task.Run(() => ne.StopProcess());
+                var stop = new Thread(ne.StopProcess);
+                stop.Start();
                 Thread.Sleep(1000);
                 new MySqlCommand("UNLOCK TABLES", con).ExecuteNonQuery();
-                Assert.True(stop.Wait(10000));
+                Assert.True(stop.Join(10000));
             }
             Thread.Sleep(500);
             Assert.Equal(0, Db.Value(102));
