@@ -504,7 +504,6 @@ namespace RybFermaProcessServer
                     }
 
                     // Запускаем на выключение все объекты
-                    timer = null;
                     // Dependent stages are switched off first, then top-ups, hot water and NE
                     // last, the reverse of their dependency order.
                     if (wProcessStartW != null) wProcessStartW.WorkOff();
