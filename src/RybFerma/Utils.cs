@@ -321,8 +321,7 @@ namespace RybFerma
             }
             catch
             {
-                System.DateTime? dt = new System.DateTime?();
-                return dt;
+                return null;
             }
         }
         public static string GetTextFile(string FName)
@@ -357,18 +356,18 @@ namespace RybFerma
             // it is read as a float, so the argument order must match the controller's register
             // order. On a little-endian host, FloatConvertToUShort2(v, 2) gives the high word and
             // index 0 gives the low word.
-            return System.BitConverter.ToSingle(System.BitConverter.GetBytes((((System.UInt32)Val1) << (System.Int32)16) | ((System.UInt32)Val2)), 0);
+            return System.BitConverter.ToSingle(System.BitConverter.GetBytes((((System.UInt32)Val1) << 16) | ((System.UInt32)Val2)), 0);
         }
         /// <summary>
         /// Получение значения бита в ushort 16 
         /// </summary>
-        public static byte GetBitUInt16(ushort argument, int nByte)
+        public static byte GetBitUInt16(ushort argument, int nBit)
         {
-            // nByte is 1-based: 1 selects bit 0 and 16 selects bit 15. Any value outside 1..16
+            // nBit is 1-based: 1 selects bit 0 and 16 selects bit 15. Any value outside 1..16
             // returns 0 instead of failing, so an out-of-range bit number looks the same as a
             // clear bit.
-            int i = nByte - 1;
-            if (i <= 15 && i >= 0) return (((System.UInt16)argument >> i) & ((System.UInt16)1)) != 0 ? (byte)1 : (byte)0; else return 0;
+            int i = nBit - 1;
+            if (i <= 15 && i >= 0) return ((argument >> i) & 1) != 0 ? (byte)1 : (byte)0; else return 0;
         }
         public static byte ObjToByte(object s)
         {

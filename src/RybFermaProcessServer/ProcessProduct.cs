@@ -491,8 +491,8 @@ namespace RybFermaProcessServer
                 {
                     // Minutes since local midnight, compared against the schedule slots in
                     // verifyTime; 14:35 gives 14*60+35 = 875.
-                    DateTime curDataTime = DateTime.Now;
-                    int minutes = ((int)curDataTime.Hour * 60) + (int)curDataTime.Minute;
+                    DateTime curDateTime = DateTime.Now;
+                    int minutes = (curDateTime.Hour * 60) + curDateTime.Minute;
 
                     //Загрузка начальных параметров для работы пользователя
                     WorkProductProcessTimers worktimer = WorkData.GetProcessProductWorkProcessTimers();
