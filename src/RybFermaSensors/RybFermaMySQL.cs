@@ -101,7 +101,7 @@ namespace RybFermaSensors
         //=========================================================
         public static ReadDataForID MySQLReadDB_ReadData(string ConnStrSQL, int id)
         {
-            ReadDataForID tmp = new ReadDataForID();
+            ReadDataForID readData = new ReadDataForID();
             using (MySql.Data.MySqlClient.MySqlConnection myConn = new MySql.Data.MySqlClient.MySqlConnection(ConnStrSQL))
             {
                 try
@@ -114,12 +114,12 @@ namespace RybFermaSensors
                         // default comes back with id -1.
                         while (reader.Read())
                         {
-                            tmp.id = reader.GetInt32(0);
-                            tmp.value = reader.GetUInt16(1);
-                            tmp.value2 = reader.GetUInt16(2);
-                            tmp.value3 = reader.GetUInt16(3);
-                            tmp.value4 = reader.GetUInt16(4);
-                            return tmp;
+                            readData.id = reader.GetInt32(0);
+                            readData.value = reader.GetUInt16(1);
+                            readData.value2 = reader.GetUInt16(2);
+                            readData.value3 = reader.GetUInt16(3);
+                            readData.value4 = reader.GetUInt16(4);
+                            return readData;
                         }
                     }
                 }
@@ -128,12 +128,12 @@ namespace RybFermaSensors
                     return new ReadDataForID();
                 }
             }
-            return tmp;
+            return readData;
         }
         //=========================================================
         public static ushort MySQLCounterMeters(string ConnStrSQL, ushort curCounts,int id)
         {
-            ushort TmpVal = 0;
+            ushort counterDay = 0;
             try
             {
                 using (MySql.Data.MySqlClient.MySqlConnection myConn = new MySql.Data.MySqlClient.MySqlConnection(ConnStrSQL))
@@ -154,15 +154,15 @@ namespace RybFermaSensors
                     cmd.Parameters["@mValue"].Direction = System.Data.ParameterDirection.Output;
 
                     cmd.ExecuteNonQuery();
-                    TmpVal = RybFerma.Utils.ObjToUInt16(cmd.Parameters["@mValue"].Value);
+                    counterDay = RybFerma.Utils.ObjToUInt16(cmd.Parameters["@mValue"].Value);
                 }
             }
             catch 
             {
                 // Any failure yields 0, which callers cannot tell apart from a real count of zero.
-                return TmpVal;
+                return counterDay;
             }
-            return TmpVal;
+            return counterDay;
         }
         //=========================================================
         public static string WriteToSQL_Valve(string ConnStrSQL, WaterValve valve, ushort value)
