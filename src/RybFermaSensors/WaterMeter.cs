@@ -41,7 +41,7 @@ namespace RybFermaSensors
         {
             get
             {
-                return (float)(ValueDayLiters / 1000f);
+                return ValueDayLiters / 1000f;
             }
         }
         
@@ -51,7 +51,7 @@ namespace RybFermaSensors
             {
                 // Example: CountTiks 1500, CountTiksDay 1200 and TikLiters 10 give 3000 liters,
                 // which ValueDayKub reports as 3 cubic meters.
-                return (float)((CountTiks - CountTiksDay) * TikLiters);
+                return (CountTiks - CountTiksDay) * TikLiters;
             }
         }
 
