@@ -92,7 +92,7 @@ namespace RybFermaProcessServer
             {
                 // If settings fail to load, the timer is never created and the service stays
                 // running but idle.
-                if (WorkData.LoadSeting())
+                if (WorkData.LoadSetting())
                 {
                     WorkData.AddLog("Start server RybFermaProcessServer [OnStart]");
                     // Controllers are created before the timer starts, since OnTimer dereferences

@@ -97,13 +97,13 @@ namespace RybFermaProcessServer
         /// Returns true once all three settings have been assigned. A missing config value does not
         /// make it false, because each setting comes with its own fallback.
         /// </summary>
-        public static Boolean LoadSeting()
+        public static Boolean LoadSetting()
         {
             bool b = false;
             try
             {
                 // If no connectionString is configured, the built-in default is used. Every
-                // database method reads ConnStrSQL, so LoadSeting must run before any of them.
+                // database method reads ConnStrSQL, so LoadSetting must run before any of them.
                 ConnStrSQL = Utils.ObjToStr(ConfigReadValue("connectionString"), "Server=localhost;port=3306;database=RybFerma;user id=root;password=PASSWORD_PLACEHOLDER;persistsecurityinfo=True;SslMode=none");
                 // The fallback is 1000 when TimerIntervalPROCESS cannot be read as an int.
                 TimerInterval = Utils.ObjToInt(ConfigReadValue("TimerIntervalPROCESS"), 1000);
@@ -112,7 +112,7 @@ namespace RybFermaProcessServer
             }
             catch (Exception e)
             {
-                AddLogError("LoadSeting:\r\n" + e.StackTrace + "\r\n" + e.Source + "\r\n" + e.Message);
+                AddLogError("LoadSetting:\r\n" + e.StackTrace + "\r\n" + e.Source + "\r\n" + e.Message);
             }
             return b;
         }
@@ -125,7 +125,7 @@ namespace RybFermaProcessServer
         {
             try
             {
-                // The file is looked up under AppDir, so AppDir must be set before LoadSeting is
+                // The file is looked up under AppDir, so AppDir must be set before LoadSetting is
                 // called.
                 return ConfigSettings.ReadSetting(AppDir + "\\RybFerma.config", NameParam);
             }

@@ -63,7 +63,7 @@ namespace RybFermaSensors
             }
         }
         
-        protected bool RangeTempetarure(double t, int minI, int maxI)
+        protected bool RangeTemperature(double t, int minI, int maxI)
         {
             // Bands are open at the bottom and closed at the top, so a boundary like 3 belongs to
             // the lower band only; exactly 0 falls in no band.
@@ -74,18 +74,18 @@ namespace RybFermaSensors
         {
             double ret = 0;
             //СРАВНИВАЕМ ЗНАЧЕНИЯ ----------------------------
-            if (RangeTempetarure(t, 0, 3)) ret = -0.386 * t + 14.63;
-            if (RangeTempetarure(t, 3, 6)) ret = -0.343 * t + 14.51;
-            if (RangeTempetarure(t, 6, 9)) ret = -0.302 * t + 14.26;
-            if (RangeTempetarure(t, 9, 12)) ret = -0.267 * t + 13.94;
-            if (RangeTempetarure(t, 12, 15)) ret = -0.237 * t + 13.58;
-            if (RangeTempetarure(t, 15, 18)) ret = -0.211 * t + 13.19;
-            if (RangeTempetarure(t, 18, 21)) ret = -0.186 * t + 12.74;
-            if (RangeTempetarure(t, 21, 24)) ret = -0.168 * t + 12.38;
-            if (RangeTempetarure(t, 24, 27)) ret = -0.153 * t + 12.01;
+            if (RangeTemperature(t, 0, 3)) ret = -0.386 * t + 14.63;
+            if (RangeTemperature(t, 3, 6)) ret = -0.343 * t + 14.51;
+            if (RangeTemperature(t, 6, 9)) ret = -0.302 * t + 14.26;
+            if (RangeTemperature(t, 9, 12)) ret = -0.267 * t + 13.94;
+            if (RangeTemperature(t, 12, 15)) ret = -0.237 * t + 13.58;
+            if (RangeTemperature(t, 15, 18)) ret = -0.211 * t + 13.19;
+            if (RangeTemperature(t, 18, 21)) ret = -0.186 * t + 12.74;
+            if (RangeTemperature(t, 21, 24)) ret = -0.168 * t + 12.38;
+            if (RangeTemperature(t, 24, 27)) ret = -0.153 * t + 12.01;
             // This band is four wide, unlike the three-wide bands below it.
-            if (RangeTempetarure(t, 27, 31)) ret = -0.143 * t + 11.74;
-            if (RangeTempetarure(t, 31, 50)) ret = -0.00008 * t * t * t + 0.008 * t * t - 0.41 * t + 14.65;
+            if (RangeTemperature(t, 27, 31)) ret = -0.143 * t + 11.74;
+            if (RangeTemperature(t, 31, 50)) ret = -0.00008 * t * t * t + 0.008 * t * t - 0.41 * t + 14.65;
             //------------------------------------------------
             return ret;
         }
@@ -94,17 +94,17 @@ namespace RybFermaSensors
         {
             double ret = 0;
             //СРАВНИВАЕМ ЗНАЧЕНИЯ ----------------------------
-            if (RangeTempetarure(t, 0, 3)) ret = 1.464 * t + 19.06;
-            if (RangeTempetarure(t, 3, 6)) ret = 1.659 * t + 18.48;
-            if (RangeTempetarure(t, 6, 9)) ret = 1.691 * t + 18.28;
-            if (RangeTempetarure(t, 9, 12)) ret = 1.844 * t + 16.77;
-            if (RangeTempetarure(t, 12, 15)) ret = 2.447 * t + 9.822;
-            if (RangeTempetarure(t, 15, 18)) ret = 2.391 * t + 10.67;
-            if (RangeTempetarure(t, 18, 21)) ret = 2.38 * t + 10.83;
-            if (RangeTempetarure(t, 21, 24)) ret = 2.358 * t + 11.26;
-            if (RangeTempetarure(t, 24, 27)) ret = 2.421 * t + 9.724;
-            if (RangeTempetarure(t, 27, 31)) ret = 2.536 * t + 6.626;
-            if (RangeTempetarure(t, 31, 50)) ret = 0.018 * t * t + 1.628 * t + 17.93;
+            if (RangeTemperature(t, 0, 3)) ret = 1.464 * t + 19.06;
+            if (RangeTemperature(t, 3, 6)) ret = 1.659 * t + 18.48;
+            if (RangeTemperature(t, 6, 9)) ret = 1.691 * t + 18.28;
+            if (RangeTemperature(t, 9, 12)) ret = 1.844 * t + 16.77;
+            if (RangeTemperature(t, 12, 15)) ret = 2.447 * t + 9.822;
+            if (RangeTemperature(t, 15, 18)) ret = 2.391 * t + 10.67;
+            if (RangeTemperature(t, 18, 21)) ret = 2.38 * t + 10.83;
+            if (RangeTemperature(t, 21, 24)) ret = 2.358 * t + 11.26;
+            if (RangeTemperature(t, 24, 27)) ret = 2.421 * t + 9.724;
+            if (RangeTemperature(t, 27, 31)) ret = 2.536 * t + 6.626;
+            if (RangeTemperature(t, 31, 50)) ret = 0.018 * t * t + 1.628 * t + 17.93;
             //------------------------------------------------
             return ret;
         }

@@ -15,7 +15,7 @@ namespace RybFermaProcessServer.Tests
             Db.Reset();
             WorkData.AppDir = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(WorkData.AppDir, "DataLog"));
-            WorkData.LoadSeting();
+            WorkData.LoadSetting();
         }
 
         public static string Log(string name)
